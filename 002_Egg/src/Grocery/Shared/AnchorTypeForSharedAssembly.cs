@@ -1,0 +1,10 @@
+using System.Reflection;
+
+namespace Egg.Grocery.Shared
+{
+    public static class AnchorTypeForSharedAssembly
+    {
+        public static Assembly Assembly => typeof(AnchorTypeForSharedAssembly).Assembly;
+
+    }
+}
