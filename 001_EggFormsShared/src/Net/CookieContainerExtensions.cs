@@ -60,7 +60,7 @@ namespace Egg.Forms.Shared.Net
             }
         }
 
-        public static CookieContainer Deserialize(string json, Uri forUri)
+        public static CookieContainer Deserialize(this string json, Uri forUri)
         {
             var container = NewWithDefaultSettings();
             // This outer catch also covers errors raised while the lazy sequence builds each

@@ -14,6 +14,7 @@ namespace Egg.Forms.Shared.Net
         Qa1,
         Qa2,
         Qa3,
-        Production
+        Production,
+        Staging
     }
 }

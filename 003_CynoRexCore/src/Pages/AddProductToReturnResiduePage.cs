@@ -48,7 +48,7 @@ namespace CynoRex.Core.Pages
                         .SetDuration(new TimeSpan(0, 0, 0, 1)));
                     await App.Current.PopPage();
                 }
-                catch (Wire.ErrorCode.ErrorCodeException e)
+                catch (Egg.Wire.ErrorCode.ErrorCodeException e)
                 {
                     await UserDialogs.Instance.AlertAsync(e.Message.ExtractErrorMessage(), "Error");
                 }

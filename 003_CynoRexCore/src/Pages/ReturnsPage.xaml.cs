@@ -28,7 +28,7 @@ namespace CynoRex.Core.Pages {
 			}
 		}
 
-        public ReturnsPage(WarehouseDtoForWhOps warehouse, Shared.Domain.Inventory.ThingState thingState) {
+        public ReturnsPage(WarehouseDtoForWhOps warehouse, Egg.Shared.Domain.Inventory.ThingState thingState) {
             _warehouse = warehouse;
             InitializeComponent();
             BindingContext = Vm = new ReturnsVm(thingState, warehouse);

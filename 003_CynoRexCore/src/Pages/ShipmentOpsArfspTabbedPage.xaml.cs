@@ -68,7 +68,7 @@ namespace CynoRex.Core.Pages
                     await _shipmentsManager.FetchShipmentTasksForPickings(_fifteenMinuteShipmentsOnly);
 
                     AllPage.Vm.ThingsState = RackPage.Vm.ThingsState =
-                    FreezerPage.Vm.ThingsState = PerishablesPage.Vm.ThingsState = Shared.Domain.Inventory.ThingState.HeldInShelf;
+                    FreezerPage.Vm.ThingsState = PerishablesPage.Vm.ThingsState = Egg.Shared.Domain.Inventory.ThingState.HeldInShelf;
 
                     AllPage.Vm.RefreshCommand = RackPage.Vm.RefreshCommand =
                         FreezerPage.Vm.RefreshCommand = PerishablesPage.Vm.RefreshCommand =
@@ -89,7 +89,7 @@ namespace CynoRex.Core.Pages
                     await _shipmentsManager.FetchShipmentTasksForBasketCleanup();
 
                     AllPage.Vm.ThingsState = RackPage.Vm.ThingsState = FreezerPage.Vm.ThingsState =
-                        PerishablesPage.Vm.ThingsState = Shared.Domain.Inventory.ThingState.BanishedFromBasket;
+                        PerishablesPage.Vm.ThingsState = Egg.Shared.Domain.Inventory.ThingState.BanishedFromBasket;
 
                     AllPage.Vm.RefreshCommand = RackPage.Vm.RefreshCommand = FreezerPage.Vm.RefreshCommand =
                         PerishablesPage.Vm.RefreshCommand = new Command(async () =>

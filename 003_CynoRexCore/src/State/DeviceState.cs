@@ -2,12 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using Egg.Forms.Shared.Extensions;
-using Egg.Forms.Shared.Navigation;
 using Egg.Forms.Shared.Net;
 using Egg.Forms.Shared.State;
 using Egg.Grocery.Shared.Domain.Fulfillment;
 using Egg.Shared.Domain.Fulfillment;
-using Egg.Shared.Domain.Marketplace;
 using Egg.Wire.Bcl;
 
 namespace CynoRex.Core.State
@@ -82,110 +80,110 @@ namespace CynoRex.Core.State
         /// Warehouse is dereferenced without a null check, so these properties expect a warehouse
         /// to be set before they are read.
         /// </summary>
-        public bool CanAccessReceiveAndSortPackages => Warehouse.IsASortingHub() == false && Warehouse.Type == WarehouseType.Warehouse
+        public bool CanAccessReceiveAndSortPackages => Warehouse.IsASortingHub() == false && Warehouse.Type == WarehouseType.Dispatch
                                                                                           && HasPermission(ReceiveAndSortPackages);
         /// <summary>
         /// Needs no permission, only a sorting hub or a regular warehouse.
         /// </summary>
         public bool CanScanPackage => (Warehouse.IsASortingHub() || 
-                                       (Warehouse.Type == WarehouseType.Warehouse));
+                                       (Warehouse.Type == WarehouseType.Dispatch));
 
-        public bool CanAccessOpsConsole => Warehouse.IsASortingHub() == false && Warehouse.Type == WarehouseType.Warehouse
+        public bool CanAccessOpsConsole => Warehouse.IsASortingHub() == false && Warehouse.Type == WarehouseType.Dispatch
                                                                                && HasPermission(ViewOpsConsolePermission);
 
         /// <summary>
         /// The null-conditional on Type does not protect the IsASortingHub call before it, which
         /// still runs on the same reference.
         /// </summary>
-        public bool CanPickOrderItems => Warehouse.IsASortingHub() == false && Warehouse?.Type == WarehouseType.Warehouse
+        public bool CanPickOrderItems => Warehouse.IsASortingHub() == false && Warehouse?.Type == WarehouseType.Dispatch
                                                                              && HasPermission(OrderPickingPermission);
         
-        public bool CanPickCartons => Warehouse?.Type == WarehouseType.CartonWarehouse && HasPermission(CartonPickingPermission);
+        public bool CanPickCartons => Warehouse?.Type == WarehouseType.Export && HasPermission(CartonPickingPermission);
 
-        public bool CanManageUnpackedLeftovers => Warehouse?.Type == WarehouseType.CartonWarehouse
+        public bool CanManageUnpackedLeftovers => Warehouse?.Type == WarehouseType.Export
                                                   && HasPermission(ManageUnpackedLeftoversPermission);
         
-        public bool CanSortExportProducts => Warehouse?.Type == WarehouseType.CartonWarehouse && HasPermission(SortExportProductsPermission);
+        public bool CanSortExportProducts => Warehouse?.Type == WarehouseType.Export && HasPermission(SortExportProductsPermission);
 
         /// <summary>
         /// Always false regardless of warehouse or DispatchExportProductsPermission.
         /// </summary>
         public bool CanDispatchExportProducts => false;
 
-        public bool CanShelveCartons => Warehouse?.Type == WarehouseType.CartonWarehouse && HasPermission(CartonShelvingPermission);
+        public bool CanShelveCartons => Warehouse?.Type == WarehouseType.Export && HasPermission(CartonShelvingPermission);
         
-        public bool CanPickExportItems => Warehouse?.Type == WarehouseType.CartonWarehouse && HasPermission(ExportPickingPermission);
+        public bool CanPickExportItems => Warehouse?.Type == WarehouseType.Export && HasPermission(ExportPickingPermission);
 
-        public bool CanShelveImportItems => Warehouse.IsASortingHub() == false && Warehouse?.Type == WarehouseType.Warehouse && HasPermission(ImportShelvingPermission);
+        public bool CanShelveImportItems => Warehouse.IsASortingHub() == false && Warehouse?.Type == WarehouseType.Dispatch && HasPermission(ImportShelvingPermission);
 
         /// <summary>
         /// Picking for intra dispatch is allowed only at a source warehouse, while receiving,
         /// merging and returns below need a destination warehouse.
         /// </summary>
         public bool CanPickIntraDispatchItems => Warehouse.IsASortingHub() == false 
-                                               && Warehouse.Type == WarehouseType.Warehouse 
+                                               && Warehouse.Type == WarehouseType.Dispatch 
                                                && Warehouse.IsIntraDispatchSourceWarehouse 
                                                && HasPermission(IntraDispatchPickingPermission);
 
         public bool CanReceiveAndMergeIntraDispatchItems => Warehouse.IsASortingHub() == false 
-                                                            && Warehouse.Type == WarehouseType.Warehouse
+                                                            && Warehouse.Type == WarehouseType.Dispatch
                                                             && Warehouse.IsIntraDispatchDestinationWarehouse 
                                                             && HasPermission(IntraDispatchMergingPermission);
 
         public bool CanPerformIntraDispatchReturns => Warehouse.IsASortingHub() == false
-                                                      && Warehouse.Type == WarehouseType.Warehouse
+                                                      && Warehouse.Type == WarehouseType.Dispatch
                                                       && Warehouse.IsIntraDispatchDestinationWarehouse
                                                       && HasPermission(IntraDispatchReturnsPermission);
         
-        public bool CanPerformStockAudit => Warehouse.IsASortingHub() == false && (Warehouse.Type == WarehouseType.Warehouse || Warehouse.Type == WarehouseType.CartonWarehouse)
+        public bool CanPerformStockAudit => Warehouse.IsASortingHub() == false && (Warehouse.Type == WarehouseType.Dispatch || Warehouse.Type == WarehouseType.Export)
                                                                                 && HasPermission(StockAuditPermission);
 
-        public bool CanMergePurchases => Warehouse.IsASortingHub() == false && Warehouse?.Type == WarehouseType.Warehouse
+        public bool CanMergePurchases => Warehouse.IsASortingHub() == false && Warehouse?.Type == WarehouseType.Dispatch
                                                                               && HasPermission(MergePurchasesPermission);
 
-        public bool CanPerformSorting => Warehouse.Type == WarehouseType.IncomingWarehouse && HasPermission(StockSortPermission);
+        public bool CanPerformSorting => Warehouse.Type == WarehouseType.NonPerishableSourcing && HasPermission(StockSortPermission);
 
-        public bool CanPerformShelving => Warehouse.IsASortingHub() == false && (Warehouse.Type == WarehouseType.Warehouse || Warehouse.Type == WarehouseType.CartonWarehouse)
+        public bool CanPerformShelving => Warehouse.IsASortingHub() == false && (Warehouse.Type == WarehouseType.Dispatch || Warehouse.Type == WarehouseType.Export)
                                                                                && HasPermission(StockShelvePermission);
 
         public bool CanPerformFrozenPerishableShelfTransfer => Warehouse.IsASortingHub() == false
-                                                               && Warehouse.Type == WarehouseType.Warehouse
+                                                               && Warehouse.Type == WarehouseType.Dispatch
                                                                && HasPermission(FrozenPerishableShelfTransferPermission);
 
-        public bool CanPerformReturnsReshelving => Warehouse.IsASortingHub() == false && Warehouse?.Type == WarehouseType.Warehouse
+        public bool CanPerformReturnsReshelving => Warehouse.IsASortingHub() == false && Warehouse?.Type == WarehouseType.Dispatch
                                                                                       && HasPermission(ReshelveReturnsPermission);
 
-        public bool CanPerformMarketPurchase => Warehouse.IsASortingHub() == false && (Warehouse?.Type == WarehouseType.Warehouse ||
-                                                                                       Warehouse?.Type == WarehouseType.CartonWarehouse) && HasPermission(MarketPurchasePermission);
+        public bool CanPerformMarketPurchase => Warehouse.IsASortingHub() == false && (Warehouse?.Type == WarehouseType.Dispatch ||
+                                                                                       Warehouse?.Type == WarehouseType.Export) && HasPermission(MarketPurchasePermission);
 
-        public bool CanPerformActionOnPurchasedItems => (Warehouse.IsASortingHub() == false) && (Warehouse?.Type == WarehouseType.Warehouse ||
-                                                                                                 Warehouse?.Type == WarehouseType.CartonWarehouse) && HasPermission(PerformActionOnPurchasedItemsPermission);
+        public bool CanPerformActionOnPurchasedItems => (Warehouse.IsASortingHub() == false) && (Warehouse?.Type == WarehouseType.Dispatch ||
+                                                                                                 Warehouse?.Type == WarehouseType.Export) && HasPermission(PerformActionOnPurchasedItemsPermission);
 
         public bool CanPerformActionOnPurchasedResidueItems => Warehouse.IsASortingHub() == false
-                                                               && (Warehouse?.Type == WarehouseType.Warehouse || Warehouse?.Type == WarehouseType.CartonWarehouse)
+                                                               && (Warehouse?.Type == WarehouseType.Dispatch || Warehouse?.Type == WarehouseType.Export)
                                                                && HasPermission(PerformActionOnPurchasedResidueItemsPermission);
 
-        public bool CanAuditFlaggedShelves => Warehouse.IsASortingHub() == false && (Warehouse?.Type == WarehouseType.Warehouse ||
-                                                                                     Warehouse?.Type == WarehouseType.CartonWarehouse) && HasPermission(AuditFlaggedShelvesPermission);
+        public bool CanAuditFlaggedShelves => Warehouse.IsASortingHub() == false && (Warehouse?.Type == WarehouseType.Dispatch ||
+                                                                                     Warehouse?.Type == WarehouseType.Export) && HasPermission(AuditFlaggedShelvesPermission);
 
-        public bool CanManageRecallTransit => Warehouse?.Type == WarehouseType.IncomingWarehouse && HasPermission(ReceiveRecallItemsPermission);
+        public bool CanManageRecallTransit => Warehouse?.Type == WarehouseType.NonPerishableSourcing && HasPermission(ReceiveRecallItemsPermission);
 
 
-        public bool CanManageRecycleTransit => Warehouse?.Type == Shared.Domain.Fulfillment.WarehouseType.IncomingWarehouse
+        public bool CanManageRecycleTransit => Warehouse?.Type == Egg.Shared.Domain.Fulfillment.WarehouseType.NonPerishableSourcing
                                                && HasPermission(ReceiveRecycleItemsPermission);
 
-        public bool CanManageRecycleZone => Warehouse?.Type == Shared.Domain.Fulfillment.WarehouseType.IncomingWarehouse && HasPermission(ProcessRecycleItemsPermission);
+        public bool CanManageRecycleZone => Warehouse?.Type == Egg.Shared.Domain.Fulfillment.WarehouseType.NonPerishableSourcing && HasPermission(ProcessRecycleItemsPermission);
 
         public bool CanManageReturnZone => Warehouse.IsASortingHub() == false 
-                                           && (Warehouse?.Type == WarehouseType.Warehouse) 
+                                           && (Warehouse?.Type == WarehouseType.Dispatch) 
                                            && HasPermission(ProcessReturnItemsPermission);
 
-        public bool CanPerformStockRebalance => Warehouse.IsASortingHub() == false && (Warehouse?.Type == WarehouseType.Warehouse ||
-                                                                                       Warehouse?.Type == WarehouseType.CartonWarehouse) && HasPermission(PerformStockRebalance);
+        public bool CanPerformStockRebalance => Warehouse.IsASortingHub() == false && (Warehouse?.Type == WarehouseType.Dispatch ||
+                                                                                       Warehouse?.Type == WarehouseType.Export) && HasPermission(PerformStockRebalance);
 
-        public bool CanManageCrossDock => Warehouse?.Type == Shared.Domain.Fulfillment.WarehouseType.IncomingWarehouse && HasPermission(CrossDockManagementPermission);
+        public bool CanManageCrossDock => Warehouse?.Type == Egg.Shared.Domain.Fulfillment.WarehouseType.NonPerishableSourcing && HasPermission(CrossDockManagementPermission);
 
-        public bool CanReceiveVendorReplacement => Warehouse?.Type == WarehouseType.Warehouse
+        public bool CanReceiveVendorReplacement => Warehouse?.Type == WarehouseType.Dispatch
                                                    && HasPermission(ManageVendorReplacementPermission);
 
         private string _currentAppVersion;

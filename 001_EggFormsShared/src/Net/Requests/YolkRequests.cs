@@ -2,7 +2,6 @@ namespace Egg.Forms.Shared.Net.Requests
 {
     using System.Threading.Tasks;
     using Wire.Domain.Customers;
-    using Wire.Domain.Lists;
 
     /// <summary>
     /// Auth calls on the yolk client. Both login paths set IsEmployeeLogin so the request is made
