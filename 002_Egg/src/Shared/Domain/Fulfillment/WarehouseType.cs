@@ -11,6 +11,8 @@ namespace Egg.Shared.Domain.Fulfillment
         Dispatch = 1,
         NonPerishableSourcing = 2,
         PerishableSourcing = 3,
-        Export = 4
+        Export = 4,
+        Pot = 5,
+        Transit = 6
     }
 }
