@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Egg.Forms.Shared.DataModels;
 using Egg.Forms.Shared.ViewModels;
 using Xamarin.Forms;
 
@@ -9,14 +10,17 @@ namespace Egg.Forms.Shared.Pages.Content
     {
         private readonly MenuVm _vm;
         private readonly Action _onAppearing;
+        private readonly Action _backButtonPressedCallback;
 
         public MenuPage(
             MenuVm vm,
             IEnumerable<ToolbarItem> toolbarItems = null,
-            Action onAppearing = null
+            Action onAppearing = null,
+            Action backButtonPressedCallback = null
         )
         {
             _onAppearing = onAppearing;
+            _backButtonPressedCallback = backButtonPressedCallback;
 
             InitializeComponent();
 
@@ -43,6 +47,21 @@ namespace Egg.Forms.Shared.Pages.Content
             Title = _vm.Title;
 
             _onAppearing?.Invoke();
+        }
+
+        /// <summary>
+        /// A tapped option runs its command; the row is not left selected.
+        /// </summary>
+        private void OnItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            ListView.SelectedItem = null;
+            ((MenuDto) e.Item).TapCommand?.Execute(null);
+        }
+
+        protected override bool OnBackButtonPressed()
+        {
+            _backButtonPressedCallback?.Invoke();
+            return base.OnBackButtonPressed();
         }
     }
 }
