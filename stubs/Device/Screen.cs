@@ -204,7 +204,7 @@ public sealed class Screen
 
     private static string DescribeDialog(object dialog) => dialog switch
     {
-        AlertArguments a => $"<<alert>> {a.Title}: {a.Message}  answer: {a.Accept ?? "ok"}{(a.Cancel != null ? $" / {a.Cancel}" : "")}",
+        AlertArguments a => $"<<alert>> {a.Title}: {a.Message}  answer: {string.Join(" / ", new[] { a.Accept, a.Cancel }.Where(b => b != null))}",
         ActionSheetArguments s => $"<<choose>> {s.Title}: {string.Join(" | ", new[] { s.Destruction }.Concat(s.Buttons).Append(s.Cancel).Where(b => b != null))}",
         PromptArguments p => $"<<prompt>> {p.Title}: {p.Message} \"{p.Placeholder}\"  answer: TEXT or cancel",
         _ => dialog.ToString()

@@ -35,6 +35,7 @@ namespace Egg.Forms.Shared.DataModels
         ImportOverflowZone,
         OpsFor15MinDeliveries,
         ReceiveVendorReplacement,
-        CleanUpBasket
+        CleanUpBasket,
+        ResidueForReturns
     }
 }

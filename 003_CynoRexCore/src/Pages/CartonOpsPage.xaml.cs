@@ -38,9 +38,9 @@ namespace CynoRex.Core.Pages {
             // Only Picking and Shelving are accepted. Other values throw after the Vm is already
             // bound.
             switch (this._opsType) {
-                case WarehouseOpsType.Picking:
+                case WarehouseOpsType.CartonPicking:
                     this.Title = "Carton Picking"; break;
-                case WarehouseOpsType.Shelving:
+                case WarehouseOpsType.CartonShelving:
                     this.Title = "Carton Shelving"; break;
                 default:
                     throw new InvalidOperationException($"Invalid use of {nameof(CartonOpsPage)}");

@@ -47,8 +47,8 @@ namespace CynoRex.Core.Pages
 			// being built.
 			Title = crossDockAction switch
 			{
-				CrossDockAction.CrossDockDispatchManager => "Cross Dock Dispatch",
-				CrossDockAction.CrossDockReceiveManager => "Cross Dock Receive",
+				CrossDockAction.Dispatch => "Cross Dock Dispatch",
+				CrossDockAction.Receive => "Cross Dock Receive",
 				_ => throw new InvalidOperationException("Invalid use of CrossDockPotPage")
 			};
 			

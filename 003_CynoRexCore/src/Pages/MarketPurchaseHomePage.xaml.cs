@@ -1,6 +1,7 @@
 using Egg.Forms.Shared.DataModels;
 using CynoRex.Core.Pages.Tabbed;
 using Egg.Shared.Domain.Fulfillment;
+using CynoRex.Core.Forms.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

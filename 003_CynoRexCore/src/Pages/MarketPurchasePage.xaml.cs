@@ -33,7 +33,7 @@ namespace CynoRex.Core.Pages
                     "Residue",
                     null,
                     async () => await App.Current.NavigateTo(
-                        new ProductOpsPage(_warehouse, WarehouseOpsType.Residue, true))));
+                        new ProductOpsPage(_warehouse, WarehouseOpsType.MarketPurchaseResidue, true))));
 
             this.Title = "Tasks for Merge Purchases";
             this.BindingContext = _shipmentsManager = new ShipmentOpsManager(_warehouse);

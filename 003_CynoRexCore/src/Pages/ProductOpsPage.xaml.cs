@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace CynoRex.Core.Pages
 {
-    [XamlFilePath("Pages\\Content\\ProductOpsPage.xaml")]
     public partial class ProductOpsPage : ContentPage
     {
         private readonly WarehouseOpsType _opsType;
@@ -54,18 +53,18 @@ namespace CynoRex.Core.Pages
             {
                 WarehouseOpsType.ImportShelving => "Import Shelving",
                 WarehouseOpsType.Sorting => "Sorting",
-                WarehouseOpsType.ShelvePerishables => "Shelve Perishables",
-                WarehouseOpsType.TransferPerishables => "Transfer Perishables",
+                WarehouseOpsType.FrozenPerishableShelving => "Shelve Perishables",
+                WarehouseOpsType.FrozenPerishableShelfTransfer => "Transfer Perishables",
                 WarehouseOpsType.ProductShelving => "Product Shelving",
-                WarehouseOpsType.ReturnsReshelving => "Returns Reshelving",
+                WarehouseOpsType.ReturnReshelving => "Returns Reshelving",
                 WarehouseOpsType.MarketPurchase => "Market Purchase",
                 WarehouseOpsType.ReviewFlaggedShelves => "Review Flagged Shelves",
-                WarehouseOpsType.RecycleTransitRecall => $"Recall Transit {warehouse?.Name}",
-                WarehouseOpsType.RecycleTransit => $"Recycle Transit {warehouse?.Name}",
-                WarehouseOpsType.RecycleZone => "Recycle Zone",
+                WarehouseOpsType.ManageRecallTransit => $"Recall Transit {warehouse?.Name}",
+                WarehouseOpsType.ManageRecycleTransit => $"Recycle Transit {warehouse?.Name}",
+                WarehouseOpsType.ManageRecycleZone => "Recycle Zone",
                 WarehouseOpsType.ResidueForReturns => "Residue for Returns",
                 WarehouseOpsType.MarketPurchaseResidue => "Market Purchase Residue",
-                WarehouseOpsType.TasksForRebalancing => "Tasks for Rebalancing",
+                WarehouseOpsType.Rebalancing => "Tasks for Rebalancing",
                 WarehouseOpsType.UnshelvedThings => "Unshelved Things",
                 WarehouseOpsType.ImportOverflowZone => "Import Overflow Zone",
                 WarehouseOpsType.UnpackedLeftovers => "Unpacked Leftovers",
@@ -97,7 +96,7 @@ namespace CynoRex.Core.Pages
             }
 
             // This runs on every appearance, whether or not the tab check above passed.
-            if (_opsType == WarehouseOpsType.ReturnsReshelving)
+            if (_opsType == WarehouseOpsType.ReturnReshelving)
             {
                 Vm.PerformanceTrackingVm.GetPickedThingsCountData();
             }
@@ -141,8 +140,8 @@ namespace CynoRex.Core.Pages
             if (_opsType == WarehouseOpsType.ImportShelving ||
                 _opsType == WarehouseOpsType.Sorting ||
                 _opsType == WarehouseOpsType.ProductShelving ||
-                _opsType == WarehouseOpsType.ReturnsReshelving ||
-                _opsType == WarehouseOpsType.TasksForRebalancing)
+                _opsType == WarehouseOpsType.ReturnReshelving ||
+                _opsType == WarehouseOpsType.Rebalancing)
             {
                 (App.Current.LockedProductVariantId, App.Current.LockedThingsState) = await FarmRequests.UnlockSelectedProduct(App.Current.LockedProductVariantId, App.Current.LockedThingsState, _warehouse);
                 await Vm.Search();

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace CynoRex.Core.Pages
 {
-    [XamlFilePath("Pages\\Content\\ProductToShelfDistributionPage.xaml")]
     public partial class ProductToShelfDistributionPage : ContentPage
     {
         public ProductToShelfDistributionVm Vm;
@@ -22,7 +21,7 @@ namespace CynoRex.Core.Pages
             // XAML loads.
             BindingContext = Vm = vm;
             InitializeComponent();
-            Title = vm.OpsType == WarehouseOpsType.Rebalance
+            Title = vm.OpsType == WarehouseOpsType.Rebalancing
                 ? "Rebalancing"
                 : "Shelves For Product";
         }

@@ -1,6 +1,5 @@
 using System;
 using Egg.Forms.Shared.Extensions;
-using Egg.Forms.Shared.Pages;
 using Egg.Grocery.Shared.Extensions;
 using CynoRex.Core.Forms.Converters;
 using CynoRex.Core.Forms.ViewModels;

@@ -106,7 +106,7 @@ namespace CynoRex.Core.Pages
                     // A pickup closes the page at once, so the remaining-carton bookkeeping is
                     // skipped and loading is hidden here because the shared cleanup below is not
                     // reached.
-                    if (cartonAction.Action == ThingAction.Pickedup)
+                    if (cartonAction.Action == ThingAction.PickedByStaff)
                     {
                         UserDialogs.Instance.HideLoading();
                         await App.Current.PopPage();
@@ -164,7 +164,7 @@ namespace CynoRex.Core.Pages
                 // Picker items are added in AvailableActions order, so SelectedIndex maps directly
                 // to that list.
                 ActionPicker.Items.Add(action.ToString().TrimEnd("ByStaff").ToSpaceDelimitedString());
-                if (action == ThingAction.AddedToShelf)
+                if (action == ThingAction.ShelvedByStaff)
                 {
                     ExtraShelvingInfo.Text = "Max Stacking Count: " +
                                              _homogeneousCartons.ProductVariant.MaxCountForStacking;

@@ -106,7 +106,7 @@ namespace CynoRex.Core.Pages
                     var warehouseOpsActionDto = new WarehouseOpsActionDto
                     {
                         Things = things,
-                        Action = ThingAction.MoveToWarehouse,
+                        Action = ThingAction.TransferredStockByStaff,
                         CurrentWarehouseId = warehouse.Id,
                         ActionArgs = new object[] {selectedShelf.Name}
                     };

@@ -57,7 +57,7 @@ namespace CynoRex.Core.Pages {
       _homogeneousThings = homogeneousThings;
       _recommendedNumOfThings = recommendedNumOfThings;
       // The default resolver returns no args, for actions that need none.
-      _argsResolver = argsResolver ?? (_ => Task.FromResult(new object[0])); // not every action needs args such as LabelForThing (reprint mode), StorageReceive
+      _argsResolver = argsResolver ?? (_ => Task.FromResult(new object[0])); // not every action needs args such as ShelvedByStaff (reprint mode), StorageReceive
       _takeThingsById = takeThingsById;
 
       NumberEntry.TextChanged += NumberEntryTextChanged;
@@ -103,7 +103,7 @@ namespace CynoRex.Core.Pages {
         if (_takeThingsById) {
           // Each option is a '|'-separated string whose first field is matched against the first
           // resolved arg; from the seventh field on, every field must parse as an int thing id.
-          var args = _homogeneousThings.ActionArgOptions.GetOrDefault(ThingAction.LabelForThing)?.FirstOrDefault(s => s.Split('|')[0] == (string)actionArgs[0]);
+          var args = _homogeneousThings.ActionArgOptions.GetOrDefault(ThingAction.ShelvedByStaff)?.FirstOrDefault(s => s.Split('|')[0] == (string)actionArgs[0]);
           var thingIds = args?.Split('|').Skip(6).Select(int.Parse).ToList();
           // If no option matched, thingIds is null and this throws inside the lambda, before any
           // request is sent.
@@ -117,14 +117,14 @@ namespace CynoRex.Core.Pages {
           var action = _homogeneousThings.AvailableActions[ActionPicker.SelectedIndex];
           // Cross-docking uses a separate request, and the receiving warehouse comes from the
           // warehouse picker.
-          if (action == ThingAction.CrossDockForStaffByStaff) {
+          if (action == ThingAction.CrossDockedByStaff) {
             var dto = new CrossDockedThingsDto {
               Things = things,
               CrossDockedAtWarehouseId = App.Current.State.Warehouse.Id,
               CrossDockReceivingWarehouseId = SelectedWarehouseId.Value
             };
             await _farmRequests.PerformCrossDockActionOnThings(dto);
-          } else if (action == ThingAction.MarketPurchaseByStaff || action == ThingAction.LabelAndStageForSortAndScanByStaff || action == ThingAction.MarketPurchaseAndBinForPackByStaff) {
+          } else if (action == ThingAction.PurchasedFromMarketByStaff || action == ThingAction.DeliveredMarketItemsToWarehouseShelfByStaff || action == ThingAction.SentToPurchaseShelfByStaff) {
             var dto = new WarehouseOpsActionDto {
               Things = things,
               Action = action,
@@ -152,8 +152,8 @@ namespace CynoRex.Core.Pages {
             }
           }
           Acr.UserDialogs.UserDialogs.Instance.Toast("Reported", TimeSpan.FromSeconds(1));
-          // A LabelByStaff report always closes the page, whatever the count.
-          if (action == ThingAction.LabelByStaff) {
+          // A MovedFromShelfToShelfByStaff report always closes the page, whatever the count.
+          if (action == ThingAction.MovedFromShelfToShelfByStaff) {
             await App.Current.PopPage();
           } else {
             // Drops the reported things so the next report takes the following ones;
@@ -210,15 +210,15 @@ namespace CynoRex.Core.Pages {
       foreach (var availableAction in _homogeneousThings.AvailableActions) {
         // Shows the enum name without its "ByStaff" suffix, split into words.
         ActionPicker.Items.Add(availableAction.ToString().TrimEnd("ByStaff").ToSpaceDelimitedString());
-        if (availableAction == ThingAction.LabelForThing) {
+        if (availableAction == ThingAction.ShelvedByStaff) {
           ExtraShelvingInfo.Text = "Max Stacking Count: " + _homogeneousThings.ProductVariant.MaxCountForStacking;
           ExtraShelvingInfo.IsVisible = true;
         }
-        if (availableAction == ThingAction.MarketPurchase && _homogeneousThings.MarketPurchaseMinPrice.HasValue) {
+        if (availableAction == ThingAction.PurchasedFromMarketByStaff && _homogeneousThings.MarketPurchaseMinPrice.HasValue) {
           MarketPurchaseMinPrice.Text = "Estimated Market Price: " + _homogeneousThings.MarketPurchaseMinPrice;
           MarketPurchaseMinPrice.IsVisible = true;
         }
-        if (availableAction == ThingAction.MarketPurchaseByStaff && _homogeneousThings.ProductVariant?.ListPrice != null) {
+        if (availableAction == ThingAction.PurchasedFromMarketByStaff && _homogeneousThings.ProductVariant?.ListPrice != null) {
           ListPrice.Text = "List Price: " + _homogeneousThings.ProductVariant.ListPrice?.ToString("N");
           ListPrice.IsVisible = true;
         }
@@ -248,10 +248,10 @@ namespace CynoRex.Core.Pages {
         return;
       }
 
-      IsSelectedActionCrossDockedByStaff = _homogeneousThings.AvailableActions[ActionPicker.SelectedIndex] == ThingAction.CrossDockForStaffByStaff;
-      DoesSelectedActionRequireMarketPurchaseShelf = _homogeneousThings.AvailableActions[ActionPicker.SelectedIndex] == ThingAction.MarketPurchaseByStaff ||
-                                                     _homogeneousThings.AvailableActions[ActionPicker.SelectedIndex] == ThingAction.MarketPurchaseAndBinForPackByStaff ||
-                                                     _homogeneousThings.AvailableActions[ActionPicker.SelectedIndex] == ThingAction.LabelAndStageForSortAndScanByStaff;
+      IsSelectedActionCrossDockedByStaff = _homogeneousThings.AvailableActions[ActionPicker.SelectedIndex] == ThingAction.CrossDockedByStaff;
+      DoesSelectedActionRequireMarketPurchaseShelf = _homogeneousThings.AvailableActions[ActionPicker.SelectedIndex] == ThingAction.PurchasedFromMarketByStaff ||
+                                                     _homogeneousThings.AvailableActions[ActionPicker.SelectedIndex] == ThingAction.SentToPurchaseShelfByStaff ||
+                                                     _homogeneousThings.AvailableActions[ActionPicker.SelectedIndex] == ThingAction.DeliveredMarketItemsToWarehouseShelfByStaff;
       WarehousPickerLabel.IsVisible = IsSelectedActionCrossDockedByStaff;
       WarehousePicker.IsVisible = IsSelectedActionCrossDockedByStaff;
       MarketPurchaseShelfPickerLabel.IsVisible = DoesSelectedActionRequireMarketPurchaseShelf;

@@ -123,9 +123,9 @@ namespace CynoRex.Core.Pages
 
                 UserDialogs.Instance.Toast("Reported", TimeSpan.FromSeconds(1));
                 
-                // After SentToWarehouse the page closes at once, even if some things are still
+                // After SentToDispatchWarehouseByStaff the page closes at once, even if some things are still
                 // left.
-                if (selectedAction == ThingAction.SentToWarehouse)
+                if (selectedAction == ThingAction.SentToDispatchWarehouseByStaff)
                 {
                     await App.Current.PopPage();
                     return;

@@ -1,11 +1,10 @@
 using System;
 using CynoRex.Core.Pages.Content;
 using CynoRex.Core.Views;
-using Egg.Shared.Domain.Product;
+using CynoRex.Core.Forms.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Egg.Shared.Domain.Fulfillment;
-using Egg.Shared.Static;
 using Egg.Forms.Shared.Net;
 using Egg.Forms.Shared.DataModels;
 using Egg.Grocery.Shared;
@@ -42,7 +41,7 @@ namespace CynoRex.Core.Pages
 
             ToolbarItems.Add(new ToolbarItem(_staticOptionText, null,
                 async () => { await App.Current.NavigateTo(new ProductOpsPage(_warehouse,
-                    WarehouseOpsType.Residue, false, "Add Item",
+                    WarehouseOpsType.ResidueForReturns, false, "Add Item",
                     async () =>
                     {
                         await App.Current.NavigateTo(new AllProductsSearchPage(_warehouse) );
@@ -103,7 +102,7 @@ namespace CynoRex.Core.Pages
         
         private async void AddItemsRequestedMethod() => 
             await App.Current.NavigateTo(new ProductOpsPage(_warehouse,
-                WarehouseOpsType.Residue, false, "Add Item",
+                WarehouseOpsType.ResidueForReturns, false, "Add Item",
                 async () =>
                 {
                     await App.Current.NavigateTo(new AllProductsSearchPage(_warehouse));

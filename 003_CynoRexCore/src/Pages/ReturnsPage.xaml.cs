@@ -1,6 +1,7 @@
 using Acr.UserDialogs;
 using System;
 using System.Collections.Generic;
+using CynoRex.Core.Forms.ViewModels;
 using Xamarin.Forms;
 using Egg.Shared.Domain.Inventory;
 using Egg.Shared.Domain.Fulfillment;
@@ -46,7 +47,7 @@ namespace CynoRex.Core.Pages {
             Microsoft.AppCenter.Analytics.Analytics.TrackEvent(
                 $"{nameof(ShipmentOpsPage)}_{nameof(OnAppearing)}",
                 new Dictionary<string, string> {
-                    ["OpsType"] = WarehouseOpsType.WarehouseInvoicingPage.ToString(),
+                    ["OpsType"] = WarehouseOpsType.Returns.ToString(),
                     ["Warehouse Id"] = _warehouse.Id.ToString(),
                 });
 
@@ -81,8 +82,8 @@ namespace CynoRex.Core.Pages {
                     _warehouse,
                     Vm.SelectedItem,
                     Vm.SelectedThingsState,
-                    isPalletizingTask: false, 
-                    isPalletTransTask: false));
+                    lockShipment: false, 
+                    unlockShipment: false));
         }
 
         void Picker_SelectedIndexChanged(object sender, EventArgs e) {

@@ -60,7 +60,7 @@ namespace CynoRex.Core.Pages
             // fetch call and ThingState differ.
             switch (_type)
             {
-                case WarehouseOpsType.Picking:
+                case WarehouseOpsType.OrderPicking:
                     Title = _fifteenMinuteShipmentsOnly
                         ? "15 Min Picking Tasks"
                         : "Tasks for Picking";
@@ -82,7 +82,7 @@ namespace CynoRex.Core.Pages
                         });
                     break;
 
-                case WarehouseOpsType.ExportUnPicking:
+                case WarehouseOpsType.CleanUpBasket:
                     Title = "Tasks for Clean up";
 
                     // Same as picking ops, except the pages are different

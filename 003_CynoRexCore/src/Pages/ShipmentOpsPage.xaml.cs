@@ -1,13 +1,10 @@
 using Acr.UserDialogs;
 using Egg.Forms.Shared.DataModels;
-using Egg.Forms.Shared.Error.Handling;
 using Egg.Forms.Shared.Net;
 using CynoRex.Core.Forms.Converters;
 using CynoRex.Core.Forms.DataModels;
-using CynoRex.Core.Forms.Extensions;
 using CynoRex.Core.Forms.ViewModels;
 using CynoRex.Core.Pages.Content;
-using CynoRex.Core.Providers;
 using CynoRex.Core.Requests;
 using Egg.Shared.Domain.Fulfillment;
 using Egg.Shared.Domain.Inventory;
@@ -106,7 +103,7 @@ namespace CynoRex.Core.Pages
 
                 switch (_opsType)
                 {
-                    case WarehouseOpsType.ConsoleTasks:
+                    case WarehouseOpsType.Console:
                         Title = "All Tasks";
                         await App.Current.ShipmentOpsManager.FetchAllTypesOfShipments();
                         Vm.GroupedShipmentTasks = ShipmentTaskDtoWithTimer.Create(App.Current.ShipmentOpsManager.AllGroupedShipments);
@@ -115,7 +112,7 @@ namespace CynoRex.Core.Pages
                             await App.Current.ShipmentOpsManager.FetchAllTypesOfShipments();
                         });
                         break;
-                    case WarehouseOpsType.MergePurchaseTasks:
+                    case WarehouseOpsType.MergePurchase:
                         Title = "Tasks for Merge Purchases";
                         await App.Current.ShipmentOpsManager.FetchShipmentTasksForMergePurchases();
                         Vm.GroupedShipmentTasks = ShipmentTaskDtoWithTimer.Create(App.Current.ShipmentOpsManager.AllGroupedShipments);
@@ -124,7 +121,7 @@ namespace CynoRex.Core.Pages
                             await App.Current.ShipmentOpsManager.FetchShipmentTasksForMergePurchases();
                         });
                         break;
-                    case WarehouseOpsType.IntraDispatchPickingTasks:
+                    case WarehouseOpsType.IntraDispatchPicking:
                         Title = "Tasks for Intra Dispatch Picking";
                         await App.Current.ShipmentOpsManager.FetchShipmentTasksForIntraDispatchPicking();
                         Vm.GroupedShipmentTasks = ShipmentTaskDtoWithTimer.Create(App.Current.ShipmentOpsManager.AllGroupedShipments);
@@ -133,7 +130,7 @@ namespace CynoRex.Core.Pages
                             await App.Current.ShipmentOpsManager.FetchShipmentTasksForIntraDispatchPicking();
                         });
                         break;
-                    case WarehouseOpsType.IntraDispatchMergingTasks:
+                    case WarehouseOpsType.IntraDispatchMerging:
                         Title = "Tasks for Intra Dispatch Merging";
                         await App.Current.ShipmentOpsManager.FetchShipmentTasksForIntraDispatchMerging();
                         Vm.GroupedShipmentTasks = ShipmentTaskDtoWithTimer.Create(App.Current.ShipmentOpsManager.AllGroupedShipments);
@@ -142,7 +139,7 @@ namespace CynoRex.Core.Pages
                             await App.Current.ShipmentOpsManager.FetchShipmentTasksForIntraDispatchMerging();
                         });
                         break;
-                    case WarehouseOpsType.ReturnTasks:
+                    case WarehouseOpsType.Returns:
                         Title = "Tasks for Returns";
                         await App.Current.ShipmentOpsManager.FetchShipmentTasksForReturns();
                         Vm.GroupedShipmentTasks = ShipmentTaskDtoWithTimer.Create(App.Current.ShipmentOpsManager.AllGroupedShipments);
@@ -174,7 +171,7 @@ namespace CynoRex.Core.Pages
                             await App.Current.ShipmentOpsManager.FetchShipmentTasksForReturns();
                         });
                         break;
-                    case WarehouseOpsType.Outstanding15MinOps:
+                    case WarehouseOpsType.OpsFor15MinDeliveries:
                         Title = "15 Min Ops";
                         await App.Current.ShipmentOpsManager.FetchOutstanding15MinuteDeliveryShipments();
                         Vm.GroupedShipmentTasks = ShipmentTaskDtoWithTimer.Create(App.Current.ShipmentOpsManager.AllGroupedShipments);
@@ -222,7 +219,7 @@ namespace CynoRex.Core.Pages
             // the value from the previous tap.
             switch (Vm.SelectedItem.Key)
             {
-                case WarehouseOpsType.LocalShipmentTasks:
+                case WarehouseOpsType.OrderPicking:
                     // ThingState values are combined with '|', so the next page works on things in
                     // any of these states.
                     Vm.ThingsState = ThingState.HeldInShelfForLocal
@@ -230,28 +227,28 @@ namespace CynoRex.Core.Pages
                         | ThingState.InIntraDispatchReceiveZone;
                     unlockShipment = true;
                     break;
-                case WarehouseOpsType.MergePurchaseTasks:
+                case WarehouseOpsType.MergePurchase:
                     lockShipment = false;
                     Vm.ThingsState = ThingState.HeldInPurchaseShelfForLocal
                         | ThingState.HeldInPurchaseShelfForIntraDispatch;
                     unlockShipment = true;
                     break;
-                case WarehouseOpsType.IntraDispatchPickingTasks:
+                case WarehouseOpsType.IntraDispatchPicking:
                     lockShipment = false;
                     Vm.ThingsState = ThingState.HeldInShelfForIntraDispatch;
                     unlockShipment = true;
                     break;
-                case WarehouseOpsType.IntraDispatchMergingTasks:
+                case WarehouseOpsType.IntraDispatchMerging:
                     lockShipment = true;
                     Vm.ThingsState = ThingState.InIntraDispatchReceiveZone;
                     unlockShipment = true;
                     break;
                 // Return tasks lock the shipment but do not ask for an unlock afterwards.
-                case WarehouseOpsType.ReturnTasks:
+                case WarehouseOpsType.Returns:
                     lockShipment = true;
                     Vm.ThingsState = ThingState.InReturnZonePreviouslyAssigned;
                     break;
-                case WarehouseOpsType.Outstanding15MinOps:
+                case WarehouseOpsType.OpsFor15MinDeliveries:
                     // A prepared 15-minute shipment opens the reporting screen with its things in
                     // the basket. An unprepared one is locked and opened for packing from the
                     // local shelf.
@@ -267,7 +264,7 @@ namespace CynoRex.Core.Pages
                         unlockShipment = true;
                     }
                     break;
-                case WarehouseOpsType.BanishedFromBasket:
+                case WarehouseOpsType.CleanUpBasket:
                     lockShipment = true;
                     Vm.ThingsState = ThingState.BanishedFromBasket;
                     unlockShipment = true;

@@ -7,7 +7,6 @@ using Acr.UserDialogs;
 using Egg.Forms.Shared.DataModels;
 using Egg.Forms.Shared.Extensions;
 using Egg.Forms.Shared.ViewModels;
-using Egg.Grocery.Forms.ViewModels;
 using CynoRex.Core.Annotations;
 using CynoRex.Core.Pages;
 using CynoRex.Core.Requests;
@@ -102,14 +101,14 @@ namespace CynoRex.Core.Forms.ViewModels
                     }
 
                     ProductVariantDto productVariant = things.FirstOrDefault()?.ProductVariant;
-                    // SingleOrDefault throws if more than one group offers ChillAndPilePart5, and
+                    // SingleOrDefault throws if more than one group offers ShelvedByStaff, and
                     // gives null if none does; null yields no shelf rows.
-                    HomogeneousThings = things.Where(ht => ht.ActionArgOptions.ContainsKey(ThingAction.ChillAndPilePart5)).SingleOrDefault();
+                    HomogeneousThings = things.Where(ht => ht.ActionArgOptions.ContainsKey(ThingAction.ShelvedByStaff)).SingleOrDefault();
 
                     // Each option string has five '|'-separated parts: location, room, floor,
                     // zone, quantity. For example "A1|R2|F3|Z4|12" becomes a row at A1 with
                     // quantity 12. Fewer parts or a non-numeric quantity throws.
-                    List<ShelfDisplay> shelfDisplays = HomogeneousThings != null ? HomogeneousThings.ActionArgOptions[ThingAction.ChillAndPilePart5]
+                    List<ShelfDisplay> shelfDisplays = HomogeneousThings != null ? HomogeneousThings.ActionArgOptions[ThingAction.ShelvedByStaff]
                         .Select(sa => sa.Split('|'))
                         .Select(ss => new ShelfDisplay
                         {
@@ -123,7 +122,7 @@ namespace CynoRex.Core.Forms.ViewModels
 
                     // Things with no shelf assignment get one extra row, whose quantity is the
                     // number of such things.
-                    HomogeneousThingsWithoutShelfAssignment = things.Where(ht => ht.AvailableActions.Contains(ThingAction.ShelfForImportBaskets)).SingleOrDefault();
+                    HomogeneousThingsWithoutShelfAssignment = things.Where(ht => ht.AvailableActions.Contains(ThingAction.MovedToImportOverflowZoneByStaff)).SingleOrDefault();
 
                     if (HomogeneousThingsWithoutShelfAssignment?.Things.Count > 0)
                     {
@@ -145,8 +144,8 @@ namespace CynoRex.Core.Forms.ViewModels
                     // If there are no shelf options, one "N/A" row with quantity 0 keeps the
                     // product visible. A null result gives an empty list.
                     ProductWithShelvesAndQuantities = HomogeneousThings != null
-                        ? HomogeneousThings.ActionArgOptions.GetOrDefault(ThingAction.ChillAndPilePart5)?.Any() == true
-                            ? new ObservableCollection<ShelfDisplay>(HomogeneousThings.ActionArgOptions[ThingAction.ChillAndPilePart5]
+                        ? HomogeneousThings.ActionArgOptions.GetOrDefault(ThingAction.ShelvedByStaff)?.Any() == true
+                            ? new ObservableCollection<ShelfDisplay>(HomogeneousThings.ActionArgOptions[ThingAction.ShelvedByStaff]
                                 .Select(s =>
                                 {
                                     string[] i = s.Split('|');
@@ -201,7 +200,7 @@ namespace CynoRex.Core.Forms.ViewModels
             if (!ThingState.InImportBasketShelvingFailed.HasAnyOverlap(state) && isContextualLocationEmpty)
             {
                 if (!homogeneousThings.ActionArgOptions.Any() ||
-                    (homogeneousThings.ActionArgOptions.ContainsKey(ThingAction.ChillAndPilePart5) && !homogeneousThings.ActionArgOptions[ThingAction.ChillAndPilePart5].Any()))
+                    (homogeneousThings.ActionArgOptions.ContainsKey(ThingAction.ShelvedByStaff) && !homogeneousThings.ActionArgOptions[ThingAction.ShelvedByStaff].Any()))
                     UserDialogs.Instance.Toast(
                         "No Empty Shelves For These Products Or Shelf Not Assigned. Contact Store In Charge");
             }

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Egg.Forms.Shared.DataModels;
 using Egg.Forms.Shared.ViewModels;
-using Egg.Grocery.Forms.ViewModels;
 using CynoRex.Core.Annotations;
 using CynoRex.Core.Pages;
 using CynoRex.Core.Requests;

@@ -75,10 +75,10 @@ namespace CynoRex.Core.Forms.ViewModels
             {
                 await
                     App.Current.NavigateTo(
-                        new Pages.StockAuditThingsActionPage(
+                        new Pages.Content.StockAuditThingsActionPage(
                             warehouse, 
                             SelectedAuditItem,
-                            ThingAction.Missing, 
+                            ThingAction.ReportedMissingByStaff, 
                             false,
                             false));
             }, () => SelectedAuditItem.Quantity != 0 || SelectedAuditItem.NumberOfCartons != 0);
@@ -87,9 +87,9 @@ namespace CynoRex.Core.Forms.ViewModels
             {
                 await
                     App.Current.NavigateTo(
-                        new Pages.StockAuditThingsActionPage(warehouse, 
+                        new Pages.Content.StockAuditThingsActionPage(warehouse, 
                             SelectedAuditItem,
-                            ThingAction.Expired,
+                            ThingAction.ReportedExpiredByStaff,
                             false,
                             false));
             }, () => SelectedAuditItem.Quantity != 0 || SelectedAuditItem.NumberOfCartons != 0);
@@ -98,9 +98,9 @@ namespace CynoRex.Core.Forms.ViewModels
             {
                 await
                     App.Current.NavigateTo(
-                        new Pages.StockAuditThingsActionPage(warehouse, 
+                        new Pages.Content.StockAuditThingsActionPage(warehouse, 
                             SelectedAuditItem,
-                            ThingAction.Damaged,
+                            ThingAction.ReportedDamagedByStaff,
                             false,
                             false));
             }, () => SelectedAuditItem.Quantity != 0 || SelectedAuditItem.NumberOfCartons != 0);
@@ -109,12 +109,12 @@ namespace CynoRex.Core.Forms.ViewModels
             {
                 await
                     App.Current.NavigateTo(
-                        new Pages.StockAuditThingsActionPage(warehouse, SelectedAuditItem, ThingAction.Found, (SelectedAuditItem.NumberOfCartons > 0), false));
+                        new Pages.Content.StockAuditThingsActionPage(warehouse, SelectedAuditItem, ThingAction.FoundSomeShit, (SelectedAuditItem.NumberOfCartons > 0), false));
             });
 
             MarkedForRecall = MarkedForRecall ?? new Command(async () =>
                 {
-                    var reasonicalminimimus = new Pages.StockAuditThingsActionPage(warehouse, SelectedAuditItem, ThingAction.MarkedForDebond, false, false);
+                    var reasonicalminimimus = new Pages.Content.StockAuditThingsActionPage(warehouse, SelectedAuditItem, ThingAction.MarkedForRecallByStaff, false, false);
                     await
                         App.Current.NavigateTo(reasonicalminimimus);
                 },
@@ -124,9 +124,9 @@ namespace CynoRex.Core.Forms.ViewModels
                 {
                     await
                         App.Current.NavigateTo(
-                            new Pages.StockAuditThingsActionPage(warehouse,
+                            new Pages.Content.StockAuditThingsActionPage(warehouse,
                                 SelectedAuditItem,
-                                ThingAction.SendToVendorForReplacement,
+                                ThingAction.SentToVendorReplacementZoneByStaff,
                                 false,
                                 false));
                 },

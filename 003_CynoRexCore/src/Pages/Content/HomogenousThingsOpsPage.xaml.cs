@@ -16,12 +16,12 @@ namespace CynoRex.Core.Pages.Content {
 
         private readonly HomogeneousThingsOpsVm _vm;
 
-        public HomogenousThingsOpsPage(WarehouseDtoForWhOps warehouse, ShipmentTaskDtoWithTimer shipmentTask, ThingState thingsState, bool doNotShowLocation = false, bool showShipmentSummary = false) {
+        public HomogenousThingsOpsPage(WarehouseDtoForWhOps warehouse, ShipmentTaskDtoWithTimer shipmentTask, ThingState thingsState, bool lockShipment = false, bool unlockShipment = false) {
             _warehouse = warehouse;
 
             InitializeComponent();
 
-            BindingContext = _vm = new HomogeneousThingsOpsVm(warehouse, shipmentTask, thingsState, doNotShowLocation, showShipmentSummary);
+            BindingContext = _vm = new HomogeneousThingsOpsVm(warehouse, shipmentTask, thingsState, lockShipment, unlockShipment);
 
             Title = $"#{_vm.ShipmentTask.ShipmentPostfix} ({_vm.ShipmentTask.Address?.Area})";
         }
@@ -54,7 +54,7 @@ namespace CynoRex.Core.Pages.Content {
             // Clearing the selection below re-raises this event with a null item, so ignore it.
             if (args.SelectedItem == null) return;
 
-            await App.Current.NavigateTo(new ReportThingsActionPage(_warehouse, _vm.SelectedHomogeneousThingsCollection, _vm.SelectedHomogeneousThingsCollection.Things?.Count ?? 0, null, false, new List<ThingAction> { ThingAction.ThingsAreWithBasketCollection }));
+            await App.Current.NavigateTo(new ReportThingsActionPage(_warehouse, _vm.SelectedHomogeneousThingsCollection, _vm.SelectedHomogeneousThingsCollection.Things?.Count ?? 0, null, false, new List<ThingAction> { ThingAction.SentToDispatcher }));
             // Clear the selection so the same row can be tapped again later; the binding is
             // two-way, so the ListView deselects too.
             _vm.SelectedHomogeneousThingsCollection = null;

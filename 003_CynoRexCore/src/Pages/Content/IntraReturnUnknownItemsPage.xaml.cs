@@ -1,4 +1,3 @@
-using Egg.Grocery.Shared.Json.Scram;
 using CynoRex.Core.Forms.ViewModels;
 using Egg.Shared.Domain;
 using Egg.Shared.Domain.Fulfillment;

@@ -1,6 +1,4 @@
 using Acr.UserDialogs;
-using Egg.Grocery.Shared.Json.Scram;
-using CynoRex.Core.Common;
 using CynoRex.Core.Forms;
 using CynoRex.Core.Repositories;
 using Egg.Shared.Domain;

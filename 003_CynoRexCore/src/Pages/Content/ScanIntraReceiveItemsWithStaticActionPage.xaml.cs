@@ -13,7 +13,7 @@ namespace CynoRex.Core.Pages.Content {
 		/// Builds the view model before InitializeComponent so the title and entry bindings resolve
 		/// against it on first layout; shipmentTag seeds the entry.
 		/// </summary>
-		public ScanIntraReceiveItemsWithStaticActionPage (WarehouseDtoForWhOps warehouse, string shipmentTag) {
+		public ScanIntraReceiveItemsWithStaticActionPage (WarehouseDtoForWhOps warehouse, string shipmentTag = null) {
 			BindingContext = _vm = new ScanIntraReceiveItemsWithStaticActionVm (warehouse, shipmentTag);
 
 			this.InitializeComponent ();

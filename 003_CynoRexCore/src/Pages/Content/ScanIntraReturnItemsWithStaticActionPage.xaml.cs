@@ -11,7 +11,7 @@ namespace CynoRex.Core.Pages.Content
 
         public ScanIntraReturnItemsWithStaticActionPage(
             WarehouseDtoForWhOps warehouse,
-            string shipmentTag
+            string shipmentTag = null
         )
         {
             // Bound before InitializeComponent so the entry's two-way ShipmentTag binding and the

@@ -10,7 +10,7 @@ namespace CynoRex.Core.Pages.Content
     {
         private readonly ScannedPackageWithStaticActionVm _vm;
 
-        public ScannedPackageWithStaticActionPage(WarehouseDtoForWhOps warehouse, string trackingReference)
+        public ScannedPackageWithStaticActionPage(WarehouseDtoForWhOps warehouse, string trackingReference = null)
         {
             InitializeComponent();
             // The view model is kept in a field because OnAppearing must call OnLoad on the same

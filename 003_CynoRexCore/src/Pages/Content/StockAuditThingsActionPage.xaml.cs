@@ -24,17 +24,17 @@ namespace CynoRex.Core.Pages.Content
             // SetupNumberPicker is handed to the view model as a callback, so the view model can
             // rebuild both pickers.
             BindingContext = _vm = new StockAuditThingsActionVm(warehouse, selectedAuditItem, actionToPerform, SetupNumberPicker, shouldShowThingOrCartonChooser, isNewCartonFound);
-            var actionTitle = _vm.ActionToPerform == ThingAction.Missing
+            var actionTitle = _vm.ActionToPerform == ThingAction.ReportedMissingByStaff
                 ? "Missing"
-                : _vm.ActionToPerform == ThingAction.Damaged
+                : _vm.ActionToPerform == ThingAction.ReportedDamagedByStaff
                     ? "Damaged"
-                    : _vm.ActionToPerform == ThingAction.Expired
+                    : _vm.ActionToPerform == ThingAction.ReportedExpiredByStaff
                         ? "Expired"
-                        : _vm.ActionToPerform == ThingAction.Found
+                        : _vm.ActionToPerform == ThingAction.FoundSomeShit
                             ? "Found"
-                            : _vm.ActionToPerform == ThingAction.MarkForRecall
+                            : _vm.ActionToPerform == ThingAction.MarkedForRecallByStaff
                                 ? "Mark For Recall"
-                                : _vm.ActionToPerform == ThingAction.SentToVendorReplacement
+                                : _vm.ActionToPerform == ThingAction.SentToVendorReplacementZoneByStaff
                                     ? "Sent To Vendor Replacement"
                                     : "Action";
             var itemToPerformActionOnTitle = isNewCartonFound

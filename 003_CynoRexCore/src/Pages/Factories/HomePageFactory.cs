@@ -143,7 +143,7 @@ namespace CynoRex.Core.Pages.Factories
                 Name = "Order Picking",
                 SvgPath = "res:Resources.Svg.ProductPicking",
                 TapCommand = new Command(async () => await _currentApp.NavigateTo(
-                    new ShipmentOpsArfspTabbedPage(WarehouseOpsType.PickOrderItems, Warehouse, is15MinsOrderAndPick: false)))
+                    new ShipmentOpsArfspTabbedPage(WarehouseOpsType.OrderPicking, Warehouse, fifteenMinuteShipmentsOnly: false)))
             },
             new MenuDto()
             {
@@ -157,14 +157,14 @@ namespace CynoRex.Core.Pages.Factories
                 ShouldShow = _currentApp.State.CanPickOrderItems,
                 Name = "Clean Up Basket",
                 SvgPath = "res:Resources.Svg.RemoveCart",
-                TapCommand = new Command(async () => await _currentApp.NavigateTo(new ShipmentOpsArfspTabbedPage(WarehouseOpsType.CartCleanup, Warehouse, is15MinsOrderAndPick: false)))
+                TapCommand = new Command(async () => await _currentApp.NavigateTo(new ShipmentOpsArfspTabbedPage(WarehouseOpsType.CleanUpBasket, Warehouse, fifteenMinuteShipmentsOnly: false)))
             },
             new MenuDto()
             {
                 ShouldShow = _currentApp.State.CanPickIntraDispatchItems,
                 Name = "Intra Dispatch Picking",
                 SvgPath = "res:Resources.Svg.IntraDispatchPicking",
-                TapCommand = new Command(async () => await _currentApp.NavigateTo(new IntraDispatchShipmentPage(Warehouse, WarehouseOpsType.PickIntraDispatchItems)))
+                TapCommand = new Command(async () => await _currentApp.NavigateTo(new IntraDispatchShipmentPage(Warehouse, WarehouseOpsType.IntraDispatchPicking)))
             },
             new MenuDto()
             {
@@ -197,7 +197,7 @@ namespace CynoRex.Core.Pages.Factories
                 ShouldShow = _currentApp.State.CanPickCartons,
                 Name = "Carton Picking",
                 SvgPath = "res:Resources.Svg.CartonPicking",
-                TapCommand = new Command(async () => await _currentApp.NavigateTo(new CartonOpsPage(Warehouse, WarehouseOpsType.PickCartonsForOrders)))
+                TapCommand = new Command(async () => await _currentApp.NavigateTo(new CartonOpsPage(Warehouse, WarehouseOpsType.CartonPicking)))
             },
             new MenuDto()
             {
@@ -205,7 +205,7 @@ namespace CynoRex.Core.Pages.Factories
                 Name = "Export Sorting",
                 SvgPath = "res:Resources.Svg.SortExportProducts",
                 TapCommand = new Command(async () => await _currentApp.NavigateTo(
-                    new ProductOpsPage(Warehouse, WarehouseOpsType.SortExportProducts, callerOwnsDestinationPage: true)))
+                    new ProductOpsPage(Warehouse, WarehouseOpsType.ExportSorting, shouldShowContextualLocation: true)))
             },
             new MenuDto()
             {
@@ -254,7 +254,7 @@ namespace CynoRex.Core.Pages.Factories
                 Name = "Import Shelving",
                 SvgPath = "res:Resources.Svg.ImportProductShelving",
                 TapCommand = new Command(async () => await _currentApp.NavigateTo(
-                    new ProductOpsPage(Warehouse, WarehouseOpsType.ImportProducts, callerOwnsDestinationPage: true)))
+                    new ProductOpsPage(Warehouse, WarehouseOpsType.ImportShelving, shouldShowContextualLocation: true)))
             },
             new MenuDto()
             {
@@ -262,7 +262,7 @@ namespace CynoRex.Core.Pages.Factories
                 Name = "Sorting",
                 SvgPath = "res:Resources.Svg.Sorting",
                 TapCommand = new Command(async () => await _currentApp.NavigateTo(
-                    new ProductOpsPage(Warehouse, WarehouseOpsType.SortInboundDelivery)))
+                    new ProductOpsPage(Warehouse, WarehouseOpsType.Sorting)))
             },
             new MenuDto()
             {
@@ -272,7 +272,7 @@ namespace CynoRex.Core.Pages.Factories
                 TapCommand = new Command(async () => await _currentApp.NavigateTo(
                     Warehouse.Type == WarehouseType.Pot
                         ? (Page)new ProductShelvingPotPage(Warehouse)
-                        : new ProductOpsPage(Warehouse, WarehouseOpsType.ShelveProducts, callerOwnsDestinationPage: true)))
+                        : new ProductOpsPage(Warehouse, WarehouseOpsType.ProductShelving, shouldShowContextualLocation: true)))
             },
             new MenuDto()
             {
@@ -286,11 +286,11 @@ namespace CynoRex.Core.Pages.Factories
                     // reached from inside the first. Both pages take the same positional flag and
                     // the same "Transfer" button text.
                     await _currentApp.NavigateTo(new ProductOpsPage(Warehouse,
-                        WarehouseOpsType.FrozenPerishableConsolidateAndTransfer,
+                        WarehouseOpsType.FrozenPerishableShelfTransfer,
                         true,
                         "Transfer",
                         async () => await _currentApp.NavigateTo(new ProductOpsPage(Warehouse,
-                            WarehouseOpsType.FrozenPerishableDestinationShelf,
+                            WarehouseOpsType.FrozenPerishableShelving,
                             true,
                             "Transfer"))));
                 })
@@ -300,7 +300,7 @@ namespace CynoRex.Core.Pages.Factories
                 ShouldShow = _currentApp.State.CanShelveCartons,
                 Name = "Carton Shelving",
                 SvgPath = "res:Resources.Svg.CartonShelving",
-                TapCommand = new Command(async () => await _currentApp.NavigateTo(new CartonOpsPage(Warehouse, WarehouseOpsType.ShelfCartonsFromInboundDelivery)))
+                TapCommand = new Command(async () => await _currentApp.NavigateTo(new CartonOpsPage(Warehouse, WarehouseOpsType.CartonShelving)))
             },
             new MenuDto
             {
@@ -308,7 +308,7 @@ namespace CynoRex.Core.Pages.Factories
                 Name = "Unpacked Leftovers",
                 SvgPath = "res:Resources.Svg.AvailableInUnboxingZone",
                 TapCommand = new Command(async () => await _currentApp.NavigateTo(
-                    new ProductOpsPage(Warehouse, WarehouseOpsType.ManageUnpackedLeftovers, callerOwnsDestinationPage: true)))
+                    new ProductOpsPage(Warehouse, WarehouseOpsType.UnpackedLeftovers, shouldShowContextualLocation: true)))
             },
             new MenuDto()
             {
@@ -316,7 +316,7 @@ namespace CynoRex.Core.Pages.Factories
                 Name = "Returns Reshelving",
                 SvgPath = "res:Resources.Svg.Reshelve",
                 TapCommand = new Command(async () => await
-                    _currentApp.NavigateTo(new ProductOpsPage(Warehouse, WarehouseOpsType.Returns_Reshelping, callerOwnsDestinationPage: true)))
+                    _currentApp.NavigateTo(new ProductOpsPage(Warehouse, WarehouseOpsType.ReturnReshelving, shouldShowContextualLocation: true)))
             },
             new MenuDto()
             {
@@ -324,7 +324,7 @@ namespace CynoRex.Core.Pages.Factories
                 Name = "Unshelved Things",
                 SvgPath = "res:Resources.Svg.UnshelvedThings",
                 TapCommand = new Command(async () => await _currentApp.NavigateTo(
-                    new ProductOpsPage(Warehouse, WarehouseOpsType.ManageUnshelvedItems, callerOwnsDestinationPage: true)))
+                    new ProductOpsPage(Warehouse, WarehouseOpsType.UnshelvedThings, shouldShowContextualLocation: true)))
             },
             new MenuDto()
             {
@@ -332,7 +332,7 @@ namespace CynoRex.Core.Pages.Factories
                 Name = "Import Overflow Zone",
                 SvgPath = "res:Resources.Svg.ImportOverflowZone",
                 TapCommand = new Command(async () => await _currentApp.NavigateTo(
-                    new ProductOpsPage(Warehouse, WarehouseOpsType.ImportOverflow, callerOwnsDestinationPage: true)))
+                    new ProductOpsPage(Warehouse, WarehouseOpsType.ImportOverflowZone, shouldShowContextualLocation: true)))
             },
             new MenuDto
             {
@@ -340,7 +340,7 @@ namespace CynoRex.Core.Pages.Factories
                 Name = "Review Shelves",
                 SvgPath = "res:Resources.Svg.Review",
                 TapCommand = new Command(async () => await _currentApp.NavigateTo(
-                    new ProductOpsPage(Warehouse, WarehouseOpsType.ReviewFlaggedShelves, callerOwnsDestinationPage: true)))
+                    new ProductOpsPage(Warehouse, WarehouseOpsType.ReviewFlaggedShelves, shouldShowContextualLocation: true)))
             },
             new MenuDto()
             {
@@ -363,7 +363,7 @@ namespace CynoRex.Core.Pages.Factories
                 Name = "Recycle Zone",
                 SvgPath = "res:Resources.Svg.Recycle",
                 TapCommand = new Command(async () => await _currentApp.NavigateTo(
-                    new ProductOpsPage(Warehouse, WarehouseOpsType.RecycleZone, callerOwnsDestinationPage: false, customTaskBackUpButtonText: null,
+                    new ProductOpsPage(Warehouse, WarehouseOpsType.ManageRecycleZone, shouldShowContextualLocation: false, staticOptionText: null,
                         null,
                         true)))
             },
@@ -426,7 +426,7 @@ namespace CynoRex.Core.Pages.Factories
                 ShouldShow = _currentApp.State.CanPickOrderItems,
                 Name = "15 Min Picking",
                 SvgPath = "res:Resources.Svg.15MinsPicking",
-                TapCommand = new Command(async () => await _currentApp.NavigateTo(new ShipmentOpsArfspTabbedPage(WarehouseOpsType.PickOrderItems, Warehouse, is15MinsOrderAndPick: true)))
+                TapCommand = new Command(async () => await _currentApp.NavigateTo(new ShipmentOpsArfspTabbedPage(WarehouseOpsType.OrderPicking, Warehouse, fifteenMinuteShipmentsOnly: true)))
             },
             new MenuDto
             {
@@ -438,7 +438,7 @@ namespace CynoRex.Core.Pages.Factories
                     // Set before navigating, like the Returns tile. It is cleared again through
                     // the menu's callback.
                     _currentApp.IsNonTabbedPage = true;
-                    await _currentApp.NavigateTo(new ShipmentOpsPage(Warehouse, WarehouseOpsType.OrderPickingOps));
+                    await _currentApp.NavigateTo(new ShipmentOpsPage(Warehouse, WarehouseOpsType.OpsFor15MinDeliveries));
                 })
             },
             new MenuDto()
@@ -485,7 +485,7 @@ namespace CynoRex.Core.Pages.Factories
                 Name = "Receive Vendor Replacement",
                 SvgPath = "res:Resources.Svg.VendorReplacement",
                 TapCommand = new Command(async () => await _currentApp.NavigateTo(new ProductOpsPage(
-                    Warehouse, WarehouseOpsType.ReceiveVendorReplacement, callerOwnsDestinationPage: true)))
+                    Warehouse, WarehouseOpsType.ReceiveVendorReplacement, shouldShowContextualLocation: true)))
             },
             new MenuDto
             {

@@ -8,7 +8,6 @@ using Egg.Forms.Shared.Extensions;
 using Egg.Forms.Shared.Pages.Content;
 using Egg.Forms.Shared.State;
 using Egg.Forms.Shared.ViewModels;
-using CynoRex.Core.Pages.Option;
 using CynoRex.Core.Pages.Tabbed;
 using CynoRex.Core.Requests;
 using Egg.Shared.Domain.Fulfillment;
@@ -312,7 +311,7 @@ namespace CynoRex.Core.Pages.Factories
         {
             // The current warehouse is passed as the ops warehouse; the chosen import warehouse
             // goes only to the dispatch-specific parameter.
-            await _currentApp.NavigateTo(new ProductOpsPage(exportWarehouse, WarehouseOpsType.ExportDispatch, exportDispatchImportWarehouseToBeSelected:importWarehouse));
+            await _currentApp.NavigateTo(new ProductOpsPage(exportWarehouse, WarehouseOpsType.ExportDispatch, importWarehouse:importWarehouse));
         }
 
         /// <summary>
@@ -341,7 +340,7 @@ namespace CynoRex.Core.Pages.Factories
         private async Task SelectFromRecallTransitWarehouse(WarehouseDtoForWhOps fromRecallTransitWarehouse)
         {
             // The selected warehouse, not the current one, becomes the warehouse for the ops page.
-            await _currentApp.NavigateTo(new ProductOpsPage(fromRecallTransitWarehouse, WarehouseOpsType.RecallTransit));
+            await _currentApp.NavigateTo(new ProductOpsPage(fromRecallTransitWarehouse, WarehouseOpsType.ManageRecallTransit));
         }
 
         private Func<Task<IEnumerable<MenuDto>>> RecycleTransitSourceWhResolver =>
@@ -365,7 +364,7 @@ namespace CynoRex.Core.Pages.Factories
 
         private async Task SelectFromRecycleTransitWarehouse(WarehouseDtoForWhOps fromRecycleTransitWarehouse)
         {
-            await _currentApp.NavigateTo(new ProductOpsPage(fromRecycleTransitWarehouse, WarehouseOpsType.RecycleTransit));
+            await _currentApp.NavigateTo(new ProductOpsPage(fromRecycleTransitWarehouse, WarehouseOpsType.ManageRecycleTransit));
         }
         
         /// <summary>

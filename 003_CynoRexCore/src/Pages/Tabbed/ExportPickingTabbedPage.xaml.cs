@@ -28,8 +28,8 @@ namespace CynoRex.Core.Pages.Tabbed
             InitializeComponent();
 
             // Same warehouse pair for both tabs; only the picking zone differs.
-            _pickingFromShelfVm = new ExportPickingVm(importWh, exportWh, ExportPickingZone.HeldInShelf);
-            _pickingFromPurchaseZoneVm = new ExportPickingVm(importWh, exportWh, ExportPickingZone.InPurchaseZone);
+            _pickingFromShelfVm = new ExportPickingVm(importWh, exportWh, ExportPickingZone.Shelf);
+            _pickingFromPurchaseZoneVm = new ExportPickingVm(importWh, exportWh, ExportPickingZone.PurchaseZone);
 
             // Vm and BindingContext are set to the same instance so bindings and code-behind see
             // one state.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Egg.Forms.Shared.DataModels;
-using CynoRex.Core.Forms.DtoConversions;
 using CynoRex.Core.Forms.ViewModels;
 using CynoRex.Core.Requests;
 using Egg.Shared.Domain.Fulfillment;
@@ -11,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace CynoRex.Core.Pages.Tabbed
 {
-	[XamlFilePath("Pages\\Tabbed\\ProductOpsPotPage.xaml")]
 	public partial class ProductOpsPotPage : TabbedPage
 	{
 		/// <summary>
@@ -19,8 +17,8 @@ namespace CynoRex.Core.Pages.Tabbed
 		/// </summary>
 		static HashSet<MarketPurchaseOpsType> marketPurchaseOpsTypesWithContextualLocation = new HashSet<MarketPurchaseOpsType>
 		{
-			MarketPurchaseOpsType.FarmBasket,
-			MarketPurchaseOpsType.AssistedPicking
+			MarketPurchaseOpsType.InPurchaseShelf,
+			MarketPurchaseOpsType.PurchasedResidue
 		};
 		private readonly ProductOpsVm _vm;
 		private readonly WarehouseDtoForWhOps _warehouse;

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 namespace CynoRex.Core.Pages.Tabbed
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	[XamlFilePath("Pages\\Tabbed\\ShelfAuditPotPage.xaml")]
 	public partial class ShelfAuditPotPage : TabbedPage
 	{
 		public ShelfAuditPotPage(WarehouseDtoForWhOps warehouse)
@@ -16,8 +15,8 @@ namespace CynoRex.Core.Pages.Tabbed
 			Title = "Audit Tasks";
 			// Each tab gets its own view model, filtered to one perishability, so the two lists
 			// load and refresh independently.
-			NonPerishableShelfAuditPage.BindingContext = NonPerishableShelfAuditPage.ShelfAuditVm = new ShelfAuditVm(warehouse, ShelfAuditTaskFilterType.NonPerishables);
-			PerishableShelfAuditPage.BindingContext = PerishableShelfAuditPage.ShelfAuditVm = new ShelfAuditVm(warehouse, ShelfAuditTaskFilterType.Perishables);
+			NonPerishableShelfAuditPage.BindingContext = NonPerishableShelfAuditPage.ShelfAuditVm = new ShelfAuditVm(warehouse, ShelfAuditTaskFilterType.NonPerishable);
+			PerishableShelfAuditPage.BindingContext = PerishableShelfAuditPage.ShelfAuditVm = new ShelfAuditVm(warehouse, ShelfAuditTaskFilterType.Perishable);
 		}
 	}
 }

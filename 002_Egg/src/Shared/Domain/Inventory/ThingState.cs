@@ -8,7 +8,7 @@ namespace Egg.Shared.Domain.Inventory
     /// end.
     /// </summary>
     [Flags]
-    public enum ThingState
+    public enum ThingState : long
     {
         HeldInShelf = 1 << 0,
         HeldInShelfForLocal = 1 << 1,
@@ -32,7 +32,19 @@ namespace Egg.Shared.Domain.Inventory
         InIntraDispatchReceiveZone = 1 << 19,
         InReturnZoneNeverAssigned = 1 << 20,
         InReturnZonePreviouslyAssigned = 1 << 21,
-        InReturnZoneReturnedFromCdvn = 1 << 22
+        InReturnZoneReturnedFromCdvn = 1 << 22,
+        InIncomingZone = 1 << 23,
+        InImportBasket = 1 << 24,
+        InFrozenConsolidationZone = 1 << 25,
+        InFrozenTransitToShelf = 1 << 26,
+        InReturnReshelvingZone = 1 << 27,
+        FlaggedInShelf = 1 << 28,
+        InVendorReplacementZone = 1 << 29,
+        InRecycleZone = 1 << 30,
+        InRecallTransit = 1L << 31,
+        InRecycleTransit = 1L << 32,
+        NeedToPurchase = 1L << 33,
+        InDispatchZoneForExport = 1L << 34
     }
 
     public static class ThingStateExtensions

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using CynoRex.Core.Forms.DataModels;
+using Egg.Forms.Shared.DataModels;
+using Egg.Forms.Shared.Extensions;
+using Egg.Shared.Domain.Inventory;
+using PropertyChanged;
+using Xamarin.Forms;
+
+namespace CynoRex.Core.Forms.ViewModels
+{
+    /// <summary>
+    /// One list of shipment tasks (a tab, or a page of its own): the tasks its page hands in,
+    /// narrowed to one shipment group if the user picks one, with a countdown on 15-minute
+    /// deliveries.
+    /// </summary>
+    [AddINotifyPropertyChangedInterface]
+    public class ShipmentOpsVm : BaseVm
+    {
+        public const string AllShipmentGroups = "All Groups";
+
+        private readonly Action _onShipmentTasksFiltered;
+        private ObservableCollection<ObservableGrouping<string, KeyValuePair<WarehouseOpsType, ShipmentTaskDtoWithTimer>>> _unfilteredShipmentTasks = new();
+
+        public ShipmentOpsVm(Action onShipmentTasksFiltered)
+        {
+            _onShipmentTasksFiltered = onShipmentTasksFiltered;
+        }
+
+        public ThingState ThingsState { get; set; }
+        public bool IsLoading { get; set; }
+        public bool IsRefreshing { get; set; }
+        public bool NoItemsToShow { get; set; }
+        public Command RefreshCommand { get; set; }
+        public bool showEmployeePerformance { get; set; } = true;
+        public EmployeePerformanceTrackingVm performanceTrackingVm { get; } = new();
+
+        public List<string> AvailableShipmentGroupFilters { get; set; } = new() { AllShipmentGroups };
+        public string SelectedShipmentGroupFilter { get; set; } = AllShipmentGroups;
+
+        public ObservableCollection<ObservableGrouping<string, KeyValuePair<WarehouseOpsType, ShipmentTaskDtoWithTimer>>> GroupedShipmentTasks { get; set; } = new();
+        public KeyValuePair<WarehouseOpsType, ShipmentTaskDtoWithTimer> SelectedItem { get; set; }
+
+        /// <summary>
+        /// Offers the shipment groups of the tasks just handed in, and shows them all.
+        /// </summary>
+        public void InitalizeShipmentGroupFilter()
+        {
+            _unfilteredShipmentTasks = GroupedShipmentTasks;
+            AvailableShipmentGroupFilters = new[] { AllShipmentGroups }
+                .Concat(Tasks(_unfilteredShipmentTasks).Select(t => t.ShipmentGroupColorLongDescriptor).Distinct().OrderBy(g => g))
+                .ToList();
+            SelectedShipmentGroupFilter = AllShipmentGroups;
+            FilterShipmentTasks();
+        }
+
+        public void FilterShipmentTasks()
+        {
+            var group = SelectedShipmentGroupFilter ?? AllShipmentGroups;
+            GroupedShipmentTasks = group == AllShipmentGroups
+                ? _unfilteredShipmentTasks
+                : new ObservableCollection<ObservableGrouping<string, KeyValuePair<WarehouseOpsType, ShipmentTaskDtoWithTimer>>>(
+                    _unfilteredShipmentTasks
+                        .Select(g => new ObservableGrouping<string, KeyValuePair<WarehouseOpsType, ShipmentTaskDtoWithTimer>>(
+                            g.Key, g.Where(t => t.Value.ShipmentGroupColorLongDescriptor == group)))
+                        .Where(g => g.Count > 0));
+            NoItemsToShow = !Tasks(GroupedShipmentTasks).Any();
+            _onShipmentTasksFiltered();
+        }
+
+        public void StartTimers()
+        {
+            foreach (var task in Tasks(_unfilteredShipmentTasks))
+                task.StartTimer();
+        }
+
+        public void StopTimers()
+        {
+            foreach (var task in Tasks(_unfilteredShipmentTasks))
+                task.StopTimer();
+        }
+
+        private static IEnumerable<ShipmentTaskDtoWithTimer> Tasks(
+            IEnumerable<ObservableGrouping<string, KeyValuePair<WarehouseOpsType, ShipmentTaskDtoWithTimer>>> groups) =>
+            groups.SelectMany(g => g).Select(t => t.Value);
+    }
+}
