@@ -9,7 +9,7 @@ using Xamarin.Forms.Internals;
 
 namespace CynoRex.Device;
 
-public sealed class Screen
+public sealed class Screen : IDisposable
 {
     private readonly List<object> _pendingDialogs = new();
     private readonly List<string> _toasts = new();
@@ -23,7 +23,17 @@ public sealed class Screen
         MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (_, a) => _pendingDialogs.Add(a));
         MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (_, a) => _pendingDialogs.Add(a));
         MessagingCenter.Subscribe<Page, PromptArguments>(this, Page.PromptSignalName, (_, a) => _pendingDialogs.Add(a));
-        UserDialogs.ToastShown += toast => _toasts.Add(toast.Message);
+        UserDialogs.ToastShown += OnToast;
+    }
+
+    private void OnToast(ToastConfig toast) => _toasts.Add(toast.Message);
+
+    public void Dispose()
+    {
+        UserDialogs.ToastShown -= OnToast;
+        MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+        MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
+        MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
     }
 
     private static Page MainPage => Application.Current?.MainPage;
@@ -75,7 +85,7 @@ public sealed class Screen
             yield return descendant;
     }
 
-    public void Render()
+    public string Render()
     {
         _numbered.Clear();
         var lines = new List<string>();
@@ -96,8 +106,7 @@ public sealed class Screen
         if (_scanner.IsScanning)
             lines.Add($"[QR scanner] type: scan TEXT{(_scanner.GetBackupAction() != null ? $", or manual ({_scanner.GetBackupActionString()})" : "")}");
         lines.AddRange(_pendingDialogs.Select(DescribeDialog));
-        Console.WriteLine(string.Join(Environment.NewLine, lines));
-        Console.WriteLine();
+        return string.Join(Environment.NewLine, lines) + Environment.NewLine;
     }
 
     private int Number(object usable)

@@ -23,8 +23,9 @@ public static partial class Backend
         builder.Logging.AddFilter("Microsoft", LogLevel.Warning);
         // The servers answer with the DTOs' own property names.
         builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
-        var app = builder.Build();
         var store = Store.Load(seedPath ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
+        builder.Services.AddSingleton(store);
+        var app = builder.Build();
         var gate = new SemaphoreSlim(1);
 
         app.Use(async (context, next) =>

@@ -16,6 +16,9 @@ namespace CynoRex.Tests
 
         private BackendHost(WebApplication app) => _app = app;
 
+        /// <summary>The stand-in's data, as its endpoints see it.</summary>
+        public EggBackend.Store Store => (EggBackend.Store) _app.Services.GetService(typeof(EggBackend.Store));
+
         public static async Task<BackendHost> Start()
         {
             var app = EggBackend.Backend.Create(Array.Empty<string>(), "http://127.0.0.1:0");

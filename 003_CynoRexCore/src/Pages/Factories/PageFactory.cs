@@ -108,6 +108,8 @@ namespace CynoRex.Core.Pages.Factories
                                     (await
                                             FarmRequests.GetAllMetropolitanAreas())
                                         .First(m => m.Id == _currentApp.State.Warehouse.MetropolitanAreaId);
+                                _currentApp.Preferences.Save("METRO", _currentApp.State.MetropolitanArea);
+                                _currentApp.Preferences.Save("WAREHOUSE", _currentApp.State.Warehouse);
                             }
                             else
                             {
