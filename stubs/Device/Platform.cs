@@ -18,7 +18,7 @@ public sealed class MainLoop : SynchronizationContext, IObserver<DiagnosticListe
 {
     private readonly BlockingCollection<Action> _queue = new();
     private readonly Thread _thread = Thread.CurrentThread;
-    private int _requestsInFlight;
+    private readonly HashSet<Guid> _requestsInFlight = new();
 
     public MainLoop()
     {
@@ -51,10 +51,10 @@ public sealed class MainLoop : SynchronizationContext, IObserver<DiagnosticListe
     {
         while (true)
         {
-            var quiet = Volatile.Read(ref _requestsInFlight) == 0 ? 150 : 5000;
+            var quiet = RequestsInFlight == 0 ? 150 : 5000;
             if (_queue.TryTake(out var action, quiet))
                 Run(action);
-            else if (Volatile.Read(ref _requestsInFlight) == 0)
+            else if (RequestsInFlight == 0)
                 return;
         }
     }
@@ -91,12 +91,31 @@ public sealed class MainLoop : SynchronizationContext, IObserver<DiagnosticListe
             listener.Subscribe(this);
     }
 
+    private int RequestsInFlight
+    {
+        get
+        {
+            lock (_requestsInFlight)
+                return _requestsInFlight.Count;
+        }
+    }
+
+    /// <summary>
+    /// Keeps the HTTP requests the app's thread sent until their responses come, so the app is
+    /// not taken for idle while it waits for one.
+    /// </summary>
     public void OnNext(KeyValuePair<string, object> e)
     {
-        if (e.Key == "System.Net.Http.Request")
-            Interlocked.Increment(ref _requestsInFlight);
-        else if (e.Key == "System.Net.Http.Response")
-            Interlocked.Decrement(ref _requestsInFlight);
+        if (e.Key is not ("System.Net.Http.Request" or "System.Net.Http.Response"))
+            return;
+        var id = (Guid) e.Value.GetType().GetProperty("LoggingRequestId")!.GetValue(e.Value)!;
+        lock (_requestsInFlight)
+        {
+            if (e.Key == "System.Net.Http.Response")
+                _requestsInFlight.Remove(id);
+            else if (IsMainThread)
+                _requestsInFlight.Add(id);
+        }
     }
 
     public void OnCompleted() { }

@@ -49,6 +49,7 @@ public static partial class Backend
 
         MapAuth(app, store);
         MapSession(app, store);
+        MapShipments(app, store);
         return app;
     }
 

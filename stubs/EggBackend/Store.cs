@@ -5,6 +5,9 @@ using System.Text.Json.Serialization;
 using CynoRex.Core.Forms.DataModels;
 using Egg.Forms.Shared.DataModels;
 using Egg.Shared.Domain.Fulfillment;
+using Egg.Shared.Domain.Inventory;
+using Egg.Wire.Domain.Catalog;
+using Egg.Wire.Domain.Fulfillment;
 using Egg.Wire.Domain.Customers;
 
 namespace EggBackend;
@@ -29,15 +32,34 @@ public class Store
 
     public AppUpdateInfoDto LatestAppUpdate { get; set; }
 
+    public List<ProductVariantDto> Products { get; set; } = new();
+    public List<Thing> Things { get; set; } = new();
+    public List<Shipment> Shipments { get; set; } = new();
+    public List<Shelf> Shelves { get; set; } = new();
+    public List<MarketPurchaseShelfDto> MarketPurchaseShelves { get; set; } = new();
+
     [JsonIgnore] public Dictionary<string, SeedUser> Sessions { get; } = new();
     [JsonIgnore] public Dictionary<string, string> OtpsByPhoneNumber { get; } = new();
 
-    public static Store Load(string path) =>
-        JsonSerializer.Deserialize<Store>(File.ReadAllText(path), new JsonSerializerOptions
+    public static Store Load(string path)
+    {
+        var store = JsonSerializer.Deserialize<Store>(File.ReadAllText(path), new JsonSerializerOptions
         {
             PropertyNameCaseInsensitive = true,
             Converters = { new JsonStringEnumConverter() }
         });
+        var now = DateTimeOffset.Now;
+        var thisMinute = new DateTimeOffset(now.Year, now.Month, now.Day, now.Hour, now.Minute, 0, now.Offset);
+        foreach (var shipment in store.Shipments)
+            shipment.SlotStart = thisMinute.AddMinutes(shipment.SlotStartInMinutes);
+        return store;
+    }
+
+    public ProductVariantDto Product(int productVariantId) => Products.Single(p => p.ProductVariantId == productVariantId);
+
+    /// <summary>The things at a warehouse in any of the given states, leaving out removed ones.</summary>
+    public IEnumerable<Thing> ThingsIn(int warehouseId, ThingState state) =>
+        Things.Where(t => !t.Removed && t.WarehouseId == warehouseId && t.State.HasAnyOverlap(state));
 
     public WarehouseDtoForWhOps Warehouse(int id) => Warehouses.SingleOrDefault(w => w.Id == id);
 

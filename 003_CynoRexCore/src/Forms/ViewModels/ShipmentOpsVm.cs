@@ -70,15 +70,18 @@ namespace CynoRex.Core.Forms.ViewModels
             _onShipmentTasksFiltered();
         }
 
+        /// <summary>
+        /// Starts the countdowns of the tasks shown, which may have been handed in just now.
+        /// </summary>
         public void StartTimers()
         {
-            foreach (var task in Tasks(_unfilteredShipmentTasks))
+            foreach (var task in Tasks(GroupedShipmentTasks))
                 task.StartTimer();
         }
 
         public void StopTimers()
         {
-            foreach (var task in Tasks(_unfilteredShipmentTasks))
+            foreach (var task in Tasks(_unfilteredShipmentTasks).Concat(Tasks(GroupedShipmentTasks)))
                 task.StopTimer();
         }
 

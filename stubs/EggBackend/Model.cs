@@ -1,0 +1,55 @@
+// Part of the backend stand-in (see Program.cs): the warehouse records behind the DTOs the app
+// reads: products, things (single units), shipments and shelves, as seed.json holds them.
+using Egg.Shared.Domain.Fulfillment;
+using Egg.Shared.Domain.Inventory;
+
+namespace EggBackend;
+
+public class Thing
+{
+    public int ThingId { get; set; }
+    public int Version { get; set; }
+    public int ProductVariantId { get; set; }
+    public int WarehouseId { get; set; }
+    public ThingState State { get; set; }
+    public string Location { get; set; }
+    public string Room { get; set; }
+    public string Floor { get; set; }
+    public string ShelfZone { get; set; }
+    public int? ShipmentId { get; set; }
+    public int? LockedByUserId { get; set; }
+
+    /// <summary>Reported missing, damaged and so on: gone from every list.</summary>
+    public bool Removed { get; set; }
+}
+
+public class Shipment
+{
+    public int ShipmentId { get; set; }
+    public int WarehouseId { get; set; }
+    public string Tag { get; set; }
+    public string Prefix { get; set; }
+    public string Postfix { get; set; }
+    public int? Group { get; set; }
+    public string Area { get; set; }
+
+    /// <summary>When the delivery slot starts, counted from the stand-in's start.</summary>
+    public int SlotStartInMinutes { get; set; }
+    public int SlotLengthInMinutes { get; set; } = 60;
+    public DateTimeOffset SlotStart { get; set; }
+    public bool IsCorporateOrder { get; set; }
+    public bool Is15MinDelivery { get; set; }
+    public bool IsReady { get; set; }
+    public int? LockedByUserId { get; set; }
+}
+
+public class Shelf
+{
+    public string Name { get; set; }
+    public int WarehouseId { get; set; }
+    public string Room { get; set; }
+    public string Floor { get; set; }
+    public string Zone { get; set; }
+    public StoreLocationType StoreLocationType { get; set; }
+    public int Capacity { get; set; } = 50;
+}
