@@ -1,7 +1,7 @@
 // Part of the device stand-in (see Program.cs): the platform services Xamarin.Forms asks a host
 // for, the one thread that runs the app, and the storage behind Application.Properties.
 using System.Collections.Concurrent;
-using System.Diagnostics;
+using System.Diagnostics.Tracing;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -14,16 +14,11 @@ namespace CynoRex.Device;
 /// <summary>
 /// The app's one thread: async continuations, timers and BeginInvokeOnMainThread all queue here.
 /// </summary>
-public sealed class MainLoop : SynchronizationContext, IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+public sealed class MainLoop : SynchronizationContext
 {
     private readonly BlockingCollection<Action> _queue = new();
     private readonly Thread _thread = Thread.CurrentThread;
-    private readonly HashSet<Guid> _requestsInFlight = new();
-
-    public MainLoop()
-    {
-        DiagnosticListener.AllListeners.Subscribe(this);
-    }
+    private static readonly HttpRequestCounter Requests = new();
 
     public bool IsMainThread => Thread.CurrentThread == _thread;
 
@@ -51,10 +46,10 @@ public sealed class MainLoop : SynchronizationContext, IObserver<DiagnosticListe
     {
         while (true)
         {
-            var quiet = RequestsInFlight == 0 ? 150 : 5000;
+            var quiet = Requests.InFlight == 0 ? 150 : 5000;
             if (_queue.TryTake(out var action, quiet))
                 Run(action);
-            else if (RequestsInFlight == 0)
+            else if (Requests.InFlight == 0)
                 return;
         }
     }
@@ -85,41 +80,30 @@ public sealed class MainLoop : SynchronizationContext, IObserver<DiagnosticListe
         }
     }
 
-    public void OnNext(DiagnosticListener listener)
-    {
-        if (listener.Name == "HttpHandlerDiagnosticListener")
-            listener.Subscribe(this);
-    }
-
-    private int RequestsInFlight
-    {
-        get
-        {
-            lock (_requestsInFlight)
-                return _requestsInFlight.Count;
-        }
-    }
-
     /// <summary>
-    /// Keeps the HTTP requests the app's thread sent until their responses come, so the app is
-    /// not taken for idle while it waits for one.
+    /// Counts the HTTP requests under way, from HttpClient's own telemetry (a request's start is
+    /// written on the thread that sends it), so the app is not taken for idle while it waits.
     /// </summary>
-    public void OnNext(KeyValuePair<string, object> e)
+    private sealed class HttpRequestCounter : EventListener
     {
-        if (e.Key is not ("System.Net.Http.Request" or "System.Net.Http.Response"))
-            return;
-        var id = (Guid) e.Value.GetType().GetProperty("LoggingRequestId")!.GetValue(e.Value)!;
-        lock (_requestsInFlight)
+        private int _inFlight;
+
+        public int InFlight => Volatile.Read(ref _inFlight);
+
+        protected override void OnEventSourceCreated(EventSource source)
         {
-            if (e.Key == "System.Net.Http.Response")
-                _requestsInFlight.Remove(id);
-            else if (IsMainThread)
-                _requestsInFlight.Add(id);
+            if (source.Name == "System.Net.Http")
+                EnableEvents(source, EventLevel.Informational);
+        }
+
+        protected override void OnEventWritten(EventWrittenEventArgs e)
+        {
+            if (e.EventName == "RequestStart")
+                Interlocked.Increment(ref _inFlight);
+            else if (e.EventName == "RequestStop")
+                Interlocked.Decrement(ref _inFlight);
         }
     }
-
-    public void OnCompleted() { }
-    public void OnError(Exception error) { }
 }
 
 public sealed class PlatformServices : IPlatformServices, ISystemResourcesProvider
