@@ -30,6 +30,7 @@ public sealed class DeviceHost : IDisposable
         Acr.UserDialogs.UserDialogs.Init();
         EggApiClients.YolkBaseAddress = EggApiClients.FarmBaseAddress = EggApiClients.TransportBaseAddress = apiUrl;
         _screen = new Screen(Scanner);
+        Loop.IsWaitingForUser = () => _screen.IsWaitingForUser;
     }
 
     public MainLoop Loop { get; }

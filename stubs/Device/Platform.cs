@@ -19,6 +19,19 @@ public sealed class MainLoop : SynchronizationContext
     private readonly BlockingCollection<Action> _queue = new();
     private readonly Thread _thread = Thread.CurrentThread;
     private static readonly HttpRequestCounter Requests = new();
+    private int _operations;
+
+    /// <summary>
+    /// True while the app waits for the user (a dialog, the scanner), not for its own work.
+    /// </summary>
+    public Func<bool> IsWaitingForUser { get; set; } = () => false;
+
+    /// <summary>
+    /// Counts the app's async void methods under way (event handlers, commands, OnAppearing).
+    /// </summary>
+    public override void OperationStarted() => Interlocked.Increment(ref _operations);
+
+    public override void OperationCompleted() => Interlocked.Decrement(ref _operations);
 
     public bool IsMainThread => Thread.CurrentThread == _thread;
 
@@ -39,14 +52,16 @@ public sealed class MainLoop : SynchronizationContext
     }
 
     /// <summary>
-    /// Runs queued work until nothing is queued, no HTTP request is out and the queue has stayed
-    /// empty for a moment.
+    /// Runs queued work until the app is idle: nothing queued, no HTTP request out, and no
+    /// handler under way unless it waits for the user; a handler that stays quiet for seconds
+    /// (a long delay) counts as idle too.
     /// </summary>
     public void RunUntilIdle()
     {
         while (true)
         {
-            var quiet = Requests.InFlight == 0 ? 150 : 5000;
+            var working = Volatile.Read(ref _operations) > 0 && !IsWaitingForUser();
+            var quiet = Requests.InFlight > 0 ? 5000 : working ? 3000 : 100;
             if (_queue.TryTake(out var action, quiet))
                 Run(action);
             else if (Requests.InFlight == 0)

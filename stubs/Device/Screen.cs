@@ -38,6 +38,8 @@ public sealed class Screen : IDisposable
 
     private static Page MainPage => Application.Current?.MainPage;
 
+    public bool IsWaitingForUser => _pendingDialogs.Count > 0 || _scanner.IsScanning;
+
     /// <summary>
     /// As a platform does when it shows pages: every page the app holds is platform-enabled, and
     /// the pages that stopped or started being visible get disappearing and appearing.
@@ -190,7 +192,10 @@ public sealed class Screen : IDisposable
         }
     }
 
-    private static string CellText(Cell cell)
+    /// <summary>
+    /// A row as one line; what can be used in it (a switch, a button) keeps its number.
+    /// </summary>
+    private string CellText(Cell cell)
     {
         var texts = new List<string>();
         switch (cell)
@@ -201,15 +206,12 @@ public sealed class Screen : IDisposable
                 break;
             case ViewCell viewCell:
                 var lines = new List<string>();
-                new Screen(null, false).Walk(viewCell.View, lines, "");
+                Walk(viewCell.View, lines, "");
                 texts.AddRange(lines);
                 break;
         }
         return string.Join(" | ", texts.Where(t => !string.IsNullOrWhiteSpace(t)));
     }
-
-    // A screen that only reads a row's elements: it subscribes to nothing.
-    private Screen(QrCodeScanner scanner, bool subscribe) => _scanner = scanner;
 
     private static string DescribeDialog(object dialog) => dialog switch
     {

@@ -33,6 +33,9 @@ public static partial class Backend
             await gate.WaitAsync();
             try
             {
+                // An empty query value ("key=") stands for null, as the app's path builder writes it.
+                context.Request.Query = new Microsoft.AspNetCore.Http.QueryCollection(context.Request.Query
+                    .Where(q => !string.IsNullOrEmpty(q.Value)).ToDictionary(q => q.Key, q => q.Value, StringComparer.OrdinalIgnoreCase));
                 var path = context.Request.Path.Value;
                 if (!OpenPaths.Contains(path, StringComparer.OrdinalIgnoreCase) && User(store, context) == null)
                 {
@@ -50,6 +53,7 @@ public static partial class Backend
         MapAuth(app, store);
         MapSession(app, store);
         MapShipments(app, store);
+        MapProducts(app, store);
         return app;
     }
 

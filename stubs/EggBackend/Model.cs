@@ -19,6 +19,9 @@ public class Thing
     public int? ShipmentId { get; set; }
     public int? LockedByUserId { get; set; }
 
+    /// <summary>The warehouse a thing in the incoming zone is sorted to.</summary>
+    public int? DestinationWarehouseId { get; set; }
+
     /// <summary>Reported missing, damaged and so on: gone from every list.</summary>
     public bool Removed { get; set; }
 }

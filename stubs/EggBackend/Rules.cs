@@ -11,23 +11,35 @@ public static class Rules
     private const ThingState Picking = ThingState.HeldInShelfForLocal | ThingState.HeldInImportOverflowZone | ThingState.InIntraDispatchReceiveZone;
 
     /// <summary>
-    /// The actions offered on things in a state.
+    /// The actions offered on a thing: those of its state, and for a shipment's thing, picking.
     /// </summary>
-    public static List<ThingAction> ActionsFor(ThingState state) => state switch
+    public static List<ThingAction> ActionsFor(Thing thing) => ActionsFor(thing.State, thing.ShipmentId != null);
+
+    public static List<ThingAction> ActionsFor(ThingState state, bool ofShipment) => state switch
     {
-        _ when state.HasAnyOverlap(Picking) => new()
+        _ when ofShipment && state.HasAnyOverlap(Picking) => new()
         {
             ThingAction.PickedByStaff, ThingAction.ReportedMissingByStaff, ThingAction.ReportedDamagedByStaff, ThingAction.SentToDispatcher
         },
         ThingState.BanishedFromBasket => new() { ThingAction.ShelvedByStaff, ThingAction.ReportedDamagedByStaff },
+        ThingState.InImportBasket => new() { ThingAction.ShelvedByStaff, ThingAction.MovedToImportOverflowZoneByStaff },
+        _ when state.HasAnyOverlap(Shelvable) => new() { ThingAction.ShelvedByStaff, ThingAction.ReportedDamagedByStaff },
+        _ when state.HasAnyOverlap(FrozenTransfer) => new() { ThingAction.TransferredStockByStaff },
         _ => new()
     };
+
+    /// <summary>States whose things wait to be put on a shelf.</summary>
+    public const ThingState Shelvable = ThingState.InTransferZoneReadyForShelving | ThingState.InUnpackedZoneWithShelfAssignment |
+                                        ThingState.InUnpackedZoneWithNoShelfAssigned | ThingState.InImportBasketShelvingFailed |
+                                        ThingState.HeldInImportOverflowZone;
+
+    private const ThingState FrozenTransfer = ThingState.InFrozenConsolidationZone | ThingState.InFrozenTransitToShelf;
 
     /// <summary>
     /// Performs an action on a thing; the args are the action's arguments as the app sent them
     /// (a shelf's name for ShelvedByStaff).
     /// </summary>
-    public static void Apply(ThingAction action, Thing thing, string[] args)
+    public static void Apply(Store store, ThingAction action, Thing thing, string[] args)
     {
         switch (action)
         {
@@ -38,8 +50,15 @@ public static class Rules
             case ThingAction.ShelvedByStaff:
                 thing.State = ThingState.HeldInShelf;
                 thing.ShipmentId = null;
-                if (args.Length > 0 && !string.IsNullOrEmpty(args[0]))
-                    thing.Location = args[0];
+                PutOnShelf(store, thing, args.FirstOrDefault());
+                break;
+            case ThingAction.MovedToImportOverflowZoneByStaff:
+                thing.State = ThingState.HeldInImportOverflowZone;
+                thing.Location = "Import Overflow Zone";
+                break;
+            case ThingAction.TransferredStockByStaff:
+                thing.State = thing.State == ThingState.InFrozenConsolidationZone ? ThingState.InFrozenTransitToShelf : ThingState.HeldInShelf;
+                PutOnShelf(store, thing, args.FirstOrDefault());
                 break;
             case ThingAction.ReportedMissingByStaff:
             case ThingAction.ReportedDamagedByStaff:
@@ -49,6 +68,20 @@ public static class Rules
         }
         thing.LockedByUserId = null;
         thing.Version++;
+    }
+
+    /// <summary>
+    /// Puts a thing on the named shelf, or, with none named, keeps its own shelf or takes the
+    /// first shelf of its kind.
+    /// </summary>
+    private static void PutOnShelf(Store store, Thing thing, string shelfName)
+    {
+        var product = store.Product(thing.ProductVariantId);
+        var shelf = store.Shelves.FirstOrDefault(s => s.WarehouseId == thing.WarehouseId && s.Name == (shelfName ?? thing.Location))
+                    ?? store.Shelves.FirstOrDefault(s => s.WarehouseId == thing.WarehouseId && s.StoreLocationType == product.StoreLocationType);
+        if (shelf == null)
+            return;
+        (thing.Location, thing.Room, thing.Floor, thing.ShelfZone) = (shelf.Name, shelf.Room, shelf.Floor, shelf.Zone);
     }
 
     /// <summary>
@@ -64,23 +97,38 @@ public static class Rules
                 Location = g.Key.Location,
                 Room = g.First().Room,
                 Floor = g.First().Floor,
-                AvailableActions = ActionsFor(g.Key.State),
-                ActionArgOptions = ShelfOptions(store, g.First()),
+                AvailableActions = ActionsFor(g.First()),
+                ActionArgOptions = new Dictionary<ThingAction, IEnumerable<string>>
+                {
+                    [ThingAction.ShelvedByStaff] = ShelfOptions(store, g.ToList()).options
+                },
                 InfoDictionary = info(g.First())
             })
             .OrderBy(h => h.Location)
             .ToList();
 
     /// <summary>
-    /// The shelves a thing may be shelved on: "name|room|floor|zone|free places".
+    /// The shelves the things may go to, as "name|room|floor|zone|count|free places|thing ids...":
+    /// the things are shared out over the product's shelves by their free places, and what no
+    /// shelf takes is left out (the rest).
     /// </summary>
-    private static IDictionary<ThingAction, IEnumerable<string>> ShelfOptions(Store store, Thing thing)
+    public static (List<string> options, List<Thing> rest) ShelfOptions(Store store, List<Thing> things)
     {
-        var product = store.Product(thing.ProductVariantId);
-        var shelves = store.Shelves
-            .Where(s => s.WarehouseId == thing.WarehouseId && s.StoreLocationType == product.StoreLocationType)
-            .Select(s => $"{s.Name}|{s.Room}|{s.Floor}|{s.Zone}|{s.Capacity - store.Things.Count(t => !t.Removed && t.Location == s.Name && t.WarehouseId == s.WarehouseId)}")
-            .ToList();
-        return new Dictionary<ThingAction, IEnumerable<string>> { [ThingAction.ShelvedByStaff] = shelves };
+        var options = new List<string>();
+        var rest = things.ToList();
+        if (rest.Count == 0)
+            return (options, rest);
+        var (warehouseId, product) = (rest[0].WarehouseId, store.Product(rest[0].ProductVariantId));
+        foreach (var shelf in store.Shelves.Where(s => s.WarehouseId == warehouseId && s.StoreLocationType == product.StoreLocationType).ToList())
+        {
+            var free = shelf.Capacity - store.Things.Count(t => !t.Removed && t.WarehouseId == shelf.WarehouseId && t.Location == shelf.Name &&
+                                                                t.State == ThingState.HeldInShelf);
+            var taken = rest.Take(Math.Max(0, free)).ToList();
+            if (taken.Count == 0)
+                continue;
+            rest = rest.Skip(taken.Count).ToList();
+            options.Add($"{shelf.Name}|{shelf.Room}|{shelf.Floor}|{shelf.Zone}|{taken.Count}|{free}|{string.Join("|", taken.Select(t => t.ThingId))}");
+        }
+        return (options, rest);
     }
 }

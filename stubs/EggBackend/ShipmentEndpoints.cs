@@ -111,11 +111,11 @@ public static partial class Backend
                 .Select(dto => store.Things.SingleOrDefault(t => t.ThingId == dto.ThingId && t.Version == dto.Version && !t.Removed
                                                                   && t.WarehouseId == action.CurrentWarehouseId))
                 .ToList();
-            if (things.Count == 0 || things.Any(t => t == null || !Rules.ActionsFor(t.State).Contains(action.Action)))
+            if (things.Count == 0 || things.Any(t => t == null || !Rules.ActionsFor(t).Contains(action.Action)))
                 return Refuse(WarehouseOpsErrorCode.OperationNotAllowed);
             var args = (action.ActionArgs ?? Array.Empty<object>()).Select(a => a is JsonElement e ? e.ToString() : a?.ToString()).ToArray();
             foreach (var thing in things)
-                Rules.Apply(action.Action, thing, args);
+                Rules.Apply(store, action.Action, thing, args);
             if (action.Action == ThingAction.PickedByStaff)
                 user.Performance.PickedThingsCount += things.Count;
             return Results.Ok(user.Performance.PickedThingsCount);

@@ -39,6 +39,7 @@ public class Store
     public List<MarketPurchaseShelfDto> MarketPurchaseShelves { get; set; } = new();
 
     [JsonIgnore] public Dictionary<string, SeedUser> Sessions { get; } = new();
+    [JsonIgnore] public List<string> CompletedJobIds { get; } = new();
     [JsonIgnore] public Dictionary<string, string> OtpsByPhoneNumber { get; } = new();
 
     public static Store Load(string path)

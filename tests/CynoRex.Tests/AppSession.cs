@@ -66,7 +66,7 @@ namespace CynoRex.Tests
             return Tap("Login");
         }
 
-        private string Number(string text)
+        public string Number(string text)
         {
             var usable = Regex.Match(Screen, $@"\[(\d+)\] (?:(?!\[\d+\])[^\n])*{Regex.Escape(text)}");
             Assert.True(usable.Success, $"nothing '{text}' on:\n{Screen}");

@@ -80,6 +80,7 @@ namespace CynoRex.Tests
 
             session.Type("Phone Number", "01700000002");
             session.Tap("Send OTP");
+            Assert.True(session.Backend.Store.OtpsByPhoneNumber.ContainsKey("01700000002"), session.Screen);
             session.Type("OTP", session.Backend.Store.OtpsByPhoneNumber["01700000002"]);
             session.Tap("Login With OTP");
 

@@ -143,7 +143,7 @@ namespace CynoRex.Core.State
 
         public bool CanPerformSorting => Warehouse.Type == WarehouseType.NonPerishableSourcing && HasPermission(StockSortPermission);
 
-        public bool CanPerformShelving => Warehouse.IsASortingHub() == false && (Warehouse.Type == WarehouseType.Dispatch || Warehouse.Type == WarehouseType.Export)
+        public bool CanPerformShelving => Warehouse.IsASortingHub() == false && (Warehouse.Type == WarehouseType.Dispatch || Warehouse.Type == WarehouseType.Export || Warehouse.Type == WarehouseType.Pot)
                                                                                && HasPermission(StockShelvePermission);
 
         public bool CanPerformFrozenPerishableShelfTransfer => Warehouse.IsASortingHub() == false

@@ -26,9 +26,8 @@ namespace CynoRex.Core.Forms.ViewModels
 
     /// <summary>
     /// A list the server gives whole, narrowed by the search text and shown a page at a time.
-    /// Its properties are ListVm's: the weaver does not take generic classes.
+    /// Its properties are ListVm's: the weaver takes no generic class with properties.
     /// </summary>
-    [DoNotNotify]
     public abstract class PagedListVm<T> : ListVm
     {
         /// <summary>Items a page; a list shown whole pages none.</summary>
