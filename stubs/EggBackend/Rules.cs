@@ -25,13 +25,18 @@ public static class Rules
         ThingState.InImportBasket => new() { ThingAction.ShelvedByStaff, ThingAction.MovedToImportOverflowZoneByStaff },
         _ when state.HasAnyOverlap(Shelvable) => new() { ThingAction.ShelvedByStaff, ThingAction.ReportedDamagedByStaff },
         _ when state.HasAnyOverlap(FrozenTransfer) => new() { ThingAction.TransferredStockByStaff },
+        ThingState.FlaggedInShelf => new() { ThingAction.UnflaggedByStaff, ThingAction.ConfirmedMissingByStaff, ThingAction.ConfirmedDamagedByStaff },
+        ThingState.InVendorReplacementZone => new() { ThingAction.ReceivedVendorReplacementByStaff },
+        ThingState.InRecallTransit => new() { ThingAction.ReceivedRecallByStaff },
+        ThingState.InRecycleTransit => new() { ThingAction.ReceivedForRecyclingByStaff },
+        ThingState.InRecycleZone => new() { ThingAction.Recycled, ThingAction.SentBackToVendor },
         _ => new()
     };
 
     /// <summary>States whose things wait to be put on a shelf.</summary>
     public const ThingState Shelvable = ThingState.InTransferZoneReadyForShelving | ThingState.InUnpackedZoneWithShelfAssignment |
                                         ThingState.InUnpackedZoneWithNoShelfAssigned | ThingState.InImportBasketShelvingFailed |
-                                        ThingState.HeldInImportOverflowZone;
+                                        ThingState.HeldInImportOverflowZone | ThingState.InReturnReshelvingZone;
 
     private const ThingState FrozenTransfer = ThingState.InFrozenConsolidationZone | ThingState.InFrozenTransitToShelf;
 
@@ -60,9 +65,27 @@ public static class Rules
                 thing.State = thing.State == ThingState.InFrozenConsolidationZone ? ThingState.InFrozenTransitToShelf : ThingState.HeldInShelf;
                 PutOnShelf(store, thing, args.FirstOrDefault());
                 break;
+            case ThingAction.UnflaggedByStaff:
+                thing.State = ThingState.HeldInShelf;
+                break;
+            case ThingAction.ReceivedVendorReplacementByStaff:
+                thing.State = ThingState.HeldInShelf;
+                PutOnShelf(store, thing, null);
+                break;
+            case ThingAction.ReceivedRecallByStaff:
+            case ThingAction.ReceivedForRecyclingByStaff:
+                thing.WarehouseId = thing.DestinationWarehouseId ?? thing.WarehouseId;
+                (thing.State, thing.Location, thing.Room, thing.Floor) = action == ThingAction.ReceivedRecallByStaff
+                    ? (ThingState.HeldInShelf, "Recall Zone", "", "")
+                    : (ThingState.InRecycleZone, "Recycle Zone", "", "");
+                break;
             case ThingAction.ReportedMissingByStaff:
             case ThingAction.ReportedDamagedByStaff:
             case ThingAction.ReportedExpiredByStaff:
+            case ThingAction.ConfirmedMissingByStaff:
+            case ThingAction.ConfirmedDamagedByStaff:
+            case ThingAction.Recycled:
+            case ThingAction.SentBackToVendor:
                 thing.Removed = true;
                 break;
         }

@@ -114,10 +114,12 @@ public static partial class Backend
             if (things.Count == 0 || things.Any(t => t == null || !Rules.ActionsFor(t).Contains(action.Action)))
                 return Refuse(WarehouseOpsErrorCode.OperationNotAllowed);
             var args = (action.ActionArgs ?? Array.Empty<object>()).Select(a => a is JsonElement e ? e.ToString() : a?.ToString()).ToArray();
+            // Picking and reshelving returns count towards the employee's figures.
+            if (action.Action == ThingAction.PickedByStaff ||
+                action.Action == ThingAction.ShelvedByStaff && things[0].State == ThingState.InReturnReshelvingZone)
+                user.Performance.PickedThingsCount += things.Count;
             foreach (var thing in things)
                 Rules.Apply(store, action.Action, thing, args);
-            if (action.Action == ThingAction.PickedByStaff)
-                user.Performance.PickedThingsCount += things.Count;
             return Results.Ok(user.Performance.PickedThingsCount);
         });
 
