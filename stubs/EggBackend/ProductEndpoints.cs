@@ -1,5 +1,7 @@
 // Part of the backend stand-in (see Program.cs): the farm endpoints of product work: lists of
 // products with things in a state, locking a product's things, shelving, sorting and shelves.
+using CynoRex.Core.Forms.DataModels;
+using Egg.Forms.Shared.DataModels;
 using Egg.Shared.Backend.Domain.Inventory;
 using Egg.Shared.Domain.Fulfillment;
 using Egg.Shared.Domain.Inventory;
@@ -58,8 +60,17 @@ public static partial class Backend
                 ? new Dictionary<ThingAction, IEnumerable<string>>()
                 : new Dictionary<ThingAction, IEnumerable<string>> { [ThingAction.ShelvedByStaff] = shelfOptions },
             InfoDictionary = new Dictionary<string, string> { ["Location"] = things[0].Location, ["State"] = things[0].State.ToString() },
-            NumberOfLooseThings = things.Count
+            NumberOfLooseThings = things.Count,
+            MarketPurchaseMinPrice = things[0].State == ThingState.NeedToPurchase ? store.Product(things[0].ProductVariantId).ListPrice * 0.95m : null
         };
+
+    /// <summary>The market purchase categories: what each lists and what it is called.</summary>
+    private static readonly (MarketPurchaseOpsType Type, ThingState State, string Name)[] MarketPurchaseCategories =
+    {
+        (MarketPurchaseOpsType.NeedToPurchase, ThingState.NeedToPurchase, "Need To Purchase"),
+        (MarketPurchaseOpsType.Purchased, Rules.Purchased, "Purchased"),
+        (MarketPurchaseOpsType.PurchasedResidue, ThingState.AvailableInPurchaseShelf, "Purchased Residue")
+    };
 
     private static void MapProducts(WebApplication app, Store store)
     {
@@ -134,6 +145,16 @@ public static partial class Backend
         });
 
         ops.MapGet("/GetHangfireBatchStatus", (string jobId) => store.CompletedJobIds.Contains(jobId) ? "Succeeded" : "Failed");
+
+        ops.MapGet("/GetMarketPurchaseSummary", (int warehouseId) => MarketPurchaseCategories.Select(c => new MarketPurchaseCategoryDto
+        {
+            Category = c.Name,
+            MarketPurchaseOpsType = c.Type,
+            ProductCount = store.ThingsIn(warehouseId, c.State).Select(t => t.ProductVariantId).Distinct().Count()
+        }));
+
+        ops.MapGet("/GetMarketPurchaseProductTasks", (int warehouseId, MarketPurchaseOpsType marketPurchaseOpsType) =>
+            ProductTasks(store, store.ThingsIn(warehouseId, MarketPurchaseCategories.Single(c => c.Type == marketPurchaseOpsType).State)));
 
         ops.MapGet("/GetShelvesInWarehouse", (int warehouseId, StoreLocationType storeLocationType) =>
             store.Shelves.Where(s => s.WarehouseId == warehouseId && s.StoreLocationType == storeLocationType)

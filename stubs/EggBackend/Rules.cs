@@ -22,6 +22,8 @@ public static class Rules
             ThingAction.PickedByStaff, ThingAction.ReportedMissingByStaff, ThingAction.ReportedDamagedByStaff, ThingAction.SentToDispatcher
         },
         ThingState.BanishedFromBasket => new() { ThingAction.ShelvedByStaff, ThingAction.ReportedDamagedByStaff },
+        _ when ofShipment && state.HasAnyOverlap(Purchased) => new() { ThingAction.PurchaseMergedByStaff },
+        ThingState.NeedToPurchase => new() { ThingAction.PurchasedFromMarketByStaff, ThingAction.MarketPurchaseFailedByStaff },
         ThingState.InImportBasket => new() { ThingAction.ShelvedByStaff, ThingAction.MovedToImportOverflowZoneByStaff },
         _ when state.HasAnyOverlap(Shelvable) => new() { ThingAction.ShelvedByStaff, ThingAction.ReportedDamagedByStaff },
         _ when state.HasAnyOverlap(FrozenTransfer) => new() { ThingAction.TransferredStockByStaff },
@@ -33,10 +35,15 @@ public static class Rules
         _ => new()
     };
 
+    /// <summary>States of things bought at the market, on a purchase shelf.</summary>
+    public const ThingState Purchased = ThingState.HeldInPurchaseShelfForLocal | ThingState.HeldInPurchaseShelfForIntraDispatch |
+                                        ThingState.HeldInPurchaseShelfForExport;
+
     /// <summary>States whose things wait to be put on a shelf.</summary>
     public const ThingState Shelvable = ThingState.InTransferZoneReadyForShelving | ThingState.InUnpackedZoneWithShelfAssignment |
                                         ThingState.InUnpackedZoneWithNoShelfAssigned | ThingState.InImportBasketShelvingFailed |
-                                        ThingState.HeldInImportOverflowZone | ThingState.InReturnReshelvingZone;
+                                        ThingState.HeldInImportOverflowZone | ThingState.InReturnReshelvingZone |
+                                        ThingState.AvailableInPurchaseShelf;
 
     private const ThingState FrozenTransfer = ThingState.InFrozenConsolidationZone | ThingState.InFrozenTransitToShelf;
 
@@ -65,6 +72,14 @@ public static class Rules
                 thing.State = thing.State == ThingState.InFrozenConsolidationZone ? ThingState.InFrozenTransitToShelf : ThingState.HeldInShelf;
                 PutOnShelf(store, thing, args.FirstOrDefault());
                 break;
+            case ThingAction.PurchasedFromMarketByStaff:
+                thing.State = thing.ShipmentId != null ? ThingState.HeldInPurchaseShelfForLocal : ThingState.AvailableInPurchaseShelf;
+                (thing.Location, thing.Room, thing.Floor, thing.ShelfZone) = (store.MarketPurchaseShelves
+                    .SingleOrDefault(s => s.MarketPurchaseShelfId.ToString() == args.FirstOrDefault())?.Name ?? "Purchase Zone", "", "", "");
+                break;
+            case ThingAction.PurchaseMergedByStaff:
+                thing.State = ThingState.InBasket;
+                break;
             case ThingAction.UnflaggedByStaff:
                 thing.State = ThingState.HeldInShelf;
                 break;
@@ -85,6 +100,7 @@ public static class Rules
             case ThingAction.ConfirmedMissingByStaff:
             case ThingAction.ConfirmedDamagedByStaff:
             case ThingAction.Recycled:
+            case ThingAction.MarketPurchaseFailedByStaff:
             case ThingAction.SentBackToVendor:
                 thing.Removed = true;
                 break;
