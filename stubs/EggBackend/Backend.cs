@@ -54,6 +54,7 @@ public static partial class Backend
         MapSession(app, store);
         MapShipments(app, store);
         MapProducts(app, store);
+        MapExport(app, store);
         return app;
     }
 

@@ -56,3 +56,20 @@ public class Shelf
     public StoreLocationType StoreLocationType { get; set; }
     public int Capacity { get; set; } = 50;
 }
+
+public class Carton
+{
+    public int CartonId { get; set; }
+    public int Version { get; set; }
+    public int ProductVariantId { get; set; }
+    public int WarehouseId { get; set; }
+    public int CartonSize { get; set; }
+
+    /// <summary>HeldInShelfForExport waits to be picked, InTransferZoneReadyForShelving to be shelved.</summary>
+    public ThingState State { get; set; }
+    public string Location { get; set; }
+    public string Room { get; set; }
+    public string Floor { get; set; }
+    public string ShelfZone { get; set; }
+    public int? LockedByUserId { get; set; }
+}

@@ -23,6 +23,7 @@ public static class Rules
         },
         ThingState.BanishedFromBasket => new() { ThingAction.ShelvedByStaff, ThingAction.ReportedDamagedByStaff },
         _ when ofShipment && state.HasAnyOverlap(Purchased) => new() { ThingAction.PurchaseMergedByStaff },
+        _ when state.HasAnyOverlap(ExportPicking) => new() { ThingAction.PickedForExportByStaff },
         ThingState.NeedToPurchase => new() { ThingAction.PurchasedFromMarketByStaff, ThingAction.MarketPurchaseFailedByStaff },
         ThingState.InImportBasket => new() { ThingAction.ShelvedByStaff, ThingAction.MovedToImportOverflowZoneByStaff },
         _ when state.HasAnyOverlap(Shelvable) => new() { ThingAction.ShelvedByStaff, ThingAction.ReportedDamagedByStaff },
@@ -34,6 +35,10 @@ public static class Rules
         ThingState.InRecycleZone => new() { ThingAction.Recycled, ThingAction.SentBackToVendor },
         _ => new()
     };
+
+    /// <summary>States of things an export warehouse picks for an import warehouse.</summary>
+    private const ThingState ExportPicking = ThingState.HeldInShelfForExport | ThingState.ReservedInShelfForExport |
+                                             ThingState.HeldInPurchaseShelfForExport;
 
     /// <summary>States of things bought at the market, on a purchase shelf.</summary>
     public const ThingState Purchased = ThingState.HeldInPurchaseShelfForLocal | ThingState.HeldInPurchaseShelfForIntraDispatch |
@@ -76,6 +81,9 @@ public static class Rules
                 thing.State = thing.ShipmentId != null ? ThingState.HeldInPurchaseShelfForLocal : ThingState.AvailableInPurchaseShelf;
                 (thing.Location, thing.Room, thing.Floor, thing.ShelfZone) = (store.MarketPurchaseShelves
                     .SingleOrDefault(s => s.MarketPurchaseShelfId.ToString() == args.FirstOrDefault())?.Name ?? "Purchase Zone", "", "", "");
+                break;
+            case ThingAction.PickedForExportByStaff:
+                (thing.State, thing.Location, thing.Room, thing.Floor) = (ThingState.InDispatchZoneForExport, "Export Dispatch Zone", "", "");
                 break;
             case ThingAction.PurchaseMergedByStaff:
                 thing.State = ThingState.InBasket;

@@ -36,6 +36,7 @@ public class Store
     public List<Thing> Things { get; set; } = new();
     public List<Shipment> Shipments { get; set; } = new();
     public List<Shelf> Shelves { get; set; } = new();
+    public List<Carton> Cartons { get; set; } = new();
     public List<MarketPurchaseShelfDto> MarketPurchaseShelves { get; set; } = new();
 
     [JsonIgnore] public Dictionary<string, SeedUser> Sessions { get; } = new();
