@@ -55,6 +55,7 @@ public static partial class Backend
         MapShipments(app, store);
         MapProducts(app, store);
         MapExport(app, store);
+        MapAudits(app, store);
         return app;
     }
 

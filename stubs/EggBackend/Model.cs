@@ -73,3 +73,29 @@ public class Carton
     public string ShelfZone { get; set; }
     public int? LockedByUserId { get; set; }
 }
+
+public class ShelfAuditTask
+{
+    public int ShelfAuditTaskId { get; set; }
+    public int WarehouseId { get; set; }
+    public string ShelfName { get; set; }
+    public Egg.Grocery.Shared.Inventory.AuditType AuditType { get; set; }
+    public Egg.Grocery.Shared.Inventory.FlaggingType FlaggingType { get; set; }
+    public Egg.Grocery.Shared.Inventory.ShelfAuditTaskFilterType Filter { get; set; }
+
+    /// <summary>The products still to be counted.</summary>
+    public List<int> ProductVariantIds { get; set; } = new();
+    public bool Completed { get; set; }
+}
+
+public class Complaint
+{
+    public int ComplaintId { get; set; }
+    public int WarehouseId { get; set; }
+    public int ProductVariantId { get; set; }
+    public Egg.Shared.Domain.Complaints.ComplaintType ComplaintType { get; set; }
+
+    /// <summary>The shelves already checked, with the quantity logged on each.</summary>
+    public Dictionary<string, int> LoggedShelves { get; set; } = new();
+    public bool Completed { get; set; }
+}

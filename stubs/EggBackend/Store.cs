@@ -37,6 +37,9 @@ public class Store
     public List<Shipment> Shipments { get; set; } = new();
     public List<Shelf> Shelves { get; set; } = new();
     public List<Carton> Cartons { get; set; } = new();
+    public List<ShelfAuditTask> ShelfAuditTasks { get; set; } = new();
+    public List<Complaint> Complaints { get; set; } = new();
+    [JsonIgnore] public List<string> VerifiedAudits { get; } = new();
     public List<MarketPurchaseShelfDto> MarketPurchaseShelves { get; set; } = new();
 
     [JsonIgnore] public Dictionary<string, SeedUser> Sessions { get; } = new();

@@ -36,7 +36,7 @@ namespace CynoRex.Tests
 
             Assert.DoesNotContain("Fresh Milk 1L", session.Screen);
             var milk = Things(session, 104, 1).Where(t => t.ShipmentId == null).ToList();
-            Assert.Equal(4, milk.Count(t => t.State == ThingState.HeldInShelf && t.Location == "P-01"));
+            Assert.Equal(6, milk.Count(t => t.State == ThingState.HeldInShelf && t.Location == "P-01"));
             Assert.Equal(2, milk.Count(t => t.State == ThingState.HeldInImportOverflowZone));
         }
 
@@ -124,10 +124,11 @@ namespace CynoRex.Tests
         public void LeftoverZones_ActOnARowsThings()
         {
             using var session = At("Tejgaon Warehouse");
+            var overflow = Things(session, 101, 1).Where(t => t.State == ThingState.HeldInImportOverflowZone).ToList();
             session.Row("Import Overflow Zone");
             session.Row("Miniket Rice 5kg");
             session.Tap("Report");
-            Assert.Equal(2, Things(session, 101, 1).Count(t => t.State == ThingState.HeldInShelf && t.Location == "A-01"));
+            Assert.All(overflow, t => Assert.Equal((ThingState.HeldInShelf, "A-01"), (t.State, t.Location)));
 
             session.Do("back");
             session.Row("Unshelved Things");

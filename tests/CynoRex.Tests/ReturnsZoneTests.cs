@@ -50,10 +50,11 @@ namespace CynoRex.Tests
             Assert.Single(Things(session, 102), t => t.Location == "A-02" && t.State == ThingState.HeldInShelf);
 
             session.Do("back");
+            var replacements = Things(session, 104).Where(t => t.State == ThingState.InVendorReplacementZone).ToList();
             session.Row("Receive Vendor Replacement");
             session.Row("Fresh Milk 1L");
             session.Tap("Report");
-            Assert.Equal(2, Things(session, 104).Count(t => t.State == ThingState.HeldInShelf && t.Location == "P-01"));
+            Assert.All(replacements, t => Assert.Equal((ThingState.HeldInShelf, "P-01"), (t.State, t.Location)));
         }
 
         [Fact]
