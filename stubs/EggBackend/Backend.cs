@@ -56,6 +56,7 @@ public static partial class Backend
         MapProducts(app, store);
         MapExport(app, store);
         MapAudits(app, store);
+        MapReturns(app, store);
         return app;
     }
 

@@ -24,6 +24,7 @@ public static class Rules
         ThingState.BanishedFromBasket => new() { ThingAction.ShelvedByStaff, ThingAction.ReportedDamagedByStaff },
         _ when ofShipment && state.HasAnyOverlap(Purchased) => new() { ThingAction.PurchaseMergedByStaff },
         _ when state.HasAnyOverlap(ExportPicking) => new() { ThingAction.PickedForExportByStaff },
+        ThingState.ExcessAvailableInShelf => new() { ThingAction.MovedFromShelfToShelfByStaff },
         ThingState.NeedToPurchase => new() { ThingAction.PurchasedFromMarketByStaff, ThingAction.MarketPurchaseFailedByStaff },
         ThingState.InImportBasket => new() { ThingAction.ShelvedByStaff, ThingAction.MovedToImportOverflowZoneByStaff },
         _ when state.HasAnyOverlap(Shelvable) => new() { ThingAction.ShelvedByStaff, ThingAction.ReportedDamagedByStaff },
@@ -48,7 +49,8 @@ public static class Rules
     public const ThingState Shelvable = ThingState.InTransferZoneReadyForShelving | ThingState.InUnpackedZoneWithShelfAssignment |
                                         ThingState.InUnpackedZoneWithNoShelfAssigned | ThingState.InImportBasketShelvingFailed |
                                         ThingState.HeldInImportOverflowZone | ThingState.InReturnReshelvingZone |
-                                        ThingState.AvailableInPurchaseShelf;
+                                        ThingState.AvailableInPurchaseShelf | ThingState.InReturnZonePreviouslyAssigned |
+                                        ThingState.InReturnZoneReturnedFromCdvn | ThingState.InReturnZoneNeverAssigned;
 
     private const ThingState FrozenTransfer = ThingState.InFrozenConsolidationZone | ThingState.InFrozenTransitToShelf;
 
@@ -81,6 +83,12 @@ public static class Rules
                 thing.State = thing.ShipmentId != null ? ThingState.HeldInPurchaseShelfForLocal : ThingState.AvailableInPurchaseShelf;
                 (thing.Location, thing.Room, thing.Floor, thing.ShelfZone) = (store.MarketPurchaseShelves
                     .SingleOrDefault(s => s.MarketPurchaseShelfId.ToString() == args.FirstOrDefault())?.Name ?? "Purchase Zone", "", "", "");
+                break;
+            case ThingAction.MovedFromShelfToShelfByStaff:
+                var from = thing.Location;
+                thing.State = ThingState.HeldInShelf;
+                PutOnShelf(store, thing, store.Shelves.FirstOrDefault(s => s.WarehouseId == thing.WarehouseId && s.Name != from &&
+                    s.StoreLocationType == store.Product(thing.ProductVariantId).StoreLocationType)?.Name);
                 break;
             case ThingAction.PickedForExportByStaff:
                 (thing.State, thing.Location, thing.Room, thing.Floor) = (ThingState.InDispatchZoneForExport, "Export Dispatch Zone", "", "");

@@ -49,10 +49,12 @@ namespace CynoRex.Tests
 
         public string Tool(string text) => Do($"tool {Number(text)}");
 
-        /// <summary>Taps the row showing the text, in the first list of the screen.</summary>
+        /// <summary>Taps the row showing just the text, or else the first row holding it, in the first list.</summary>
         public string Row(string text)
         {
-            var row = Regex.Match(Screen, $@"\((\d+)\) [^\n]*{Regex.Escape(text)}");
+            var row = Regex.Match(Screen, $@"\((\d+)\) {Regex.Escape(text)}\r?$", RegexOptions.Multiline);
+            if (!row.Success)
+                row = Regex.Match(Screen, $@"\((\d+)\) [^\n]*{Regex.Escape(text)}");
             Assert.True(row.Success, $"no row '{text}' on:\n{Screen}");
             return Do($"row {Number("list")} {row.Groups[1].Value}");
         }
