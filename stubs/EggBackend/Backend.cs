@@ -57,6 +57,7 @@ public static partial class Backend
         MapExport(app, store);
         MapAudits(app, store);
         MapReturns(app, store);
+        MapCrossDock(app, store);
         return app;
     }
 

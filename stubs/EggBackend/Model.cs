@@ -2,6 +2,7 @@
 // reads: products, things (single units), shipments and shelves, as seed.json holds them.
 using Egg.Shared.Domain.Fulfillment;
 using Egg.Shared.Domain.Inventory;
+using Egg.Wire.Domain.Fulfillment;
 
 namespace EggBackend;
 
@@ -19,8 +20,14 @@ public class Thing
     public int? ShipmentId { get; set; }
     public int? LockedByUserId { get; set; }
 
-    /// <summary>The warehouse a thing in the incoming zone is sorted to.</summary>
+    /// <summary>The warehouse a thing is bound for (sorting, export, transit, cross dock).</summary>
     public int? DestinationWarehouseId { get; set; }
+
+    /// <summary>A cross-docked thing: what brought it, from where, and whose it is.</summary>
+    public CrossDockEntityType? CrossDockEntityType { get; set; }
+    public int? CrossDockEntityId { get; set; }
+    public int? SourceWarehouseId { get; set; }
+    public int? VendorId { get; set; }
 
     /// <summary>Reported missing, damaged and so on: gone from every list.</summary>
     public bool Removed { get; set; }

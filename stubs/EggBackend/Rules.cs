@@ -13,7 +13,17 @@ public static class Rules
     /// <summary>
     /// The actions offered on a thing: those of its state, and for a shipment's thing, picking.
     /// </summary>
-    public static List<ThingAction> ActionsFor(Thing thing) => ActionsFor(thing.State, thing.ShipmentId != null);
+    public static List<ThingAction> ActionsFor(Thing thing) => thing.State == ThingState.CrossDockedInTransit
+        ? new()
+        {
+            thing.CrossDockEntityType switch
+            {
+                CrossDockEntityType.Rebalance => ThingAction.ReceivedCrossDockedRebalanceItemsByStaff,
+                CrossDockEntityType.ReturnItems => ThingAction.ReceivedCrossDockedReturnItemsByStaff,
+                _ => ThingAction.CrossDockReceivedNonPerishablesByStaff
+            }
+        }
+        : ActionsFor(thing.State, thing.ShipmentId != null);
 
     public static List<ThingAction> ActionsFor(ThingState state, bool ofShipment) => state switch
     {
@@ -25,6 +35,7 @@ public static class Rules
         _ when ofShipment && state.HasAnyOverlap(Purchased) => new() { ThingAction.PurchaseMergedByStaff },
         _ when state.HasAnyOverlap(ExportPicking) => new() { ThingAction.PickedForExportByStaff },
         ThingState.ExcessAvailableInShelf => new() { ThingAction.MovedFromShelfToShelfByStaff },
+        ThingState.CrossDockedForDispatch => new() { ThingAction.SentToCrossDockRecipientWarehouseByStaff },
         ThingState.NeedToPurchase => new() { ThingAction.PurchasedFromMarketByStaff, ThingAction.MarketPurchaseFailedByStaff },
         ThingState.InImportBasket => new() { ThingAction.ShelvedByStaff, ThingAction.MovedToImportOverflowZoneByStaff },
         _ when state.HasAnyOverlap(Shelvable) => new() { ThingAction.ShelvedByStaff, ThingAction.ReportedDamagedByStaff },
@@ -89,6 +100,15 @@ public static class Rules
                 thing.State = ThingState.HeldInShelf;
                 PutOnShelf(store, thing, store.Shelves.FirstOrDefault(s => s.WarehouseId == thing.WarehouseId && s.Name != from &&
                     s.StoreLocationType == store.Product(thing.ProductVariantId).StoreLocationType)?.Name);
+                break;
+            case ThingAction.SentToCrossDockRecipientWarehouseByStaff:
+                (thing.State, thing.SourceWarehouseId, thing.WarehouseId, thing.Location) =
+                    (ThingState.CrossDockedInTransit, thing.WarehouseId, thing.DestinationWarehouseId ?? thing.WarehouseId, "Cross Dock Transit");
+                break;
+            case ThingAction.ReceivedCrossDockedRebalanceItemsByStaff:
+            case ThingAction.ReceivedCrossDockedReturnItemsByStaff:
+            case ThingAction.CrossDockReceivedNonPerishablesByStaff:
+                (thing.State, thing.Location) = (ThingState.HeldInShelf, "Cross Dock Receive Zone");
                 break;
             case ThingAction.PickedForExportByStaff:
                 (thing.State, thing.Location, thing.Room, thing.Floor) = (ThingState.InDispatchZoneForExport, "Export Dispatch Zone", "", "");

@@ -39,6 +39,7 @@ public class Store
     public List<Carton> Cartons { get; set; } = new();
     public List<ShelfAuditTask> ShelfAuditTasks { get; set; } = new();
     public List<Complaint> Complaints { get; set; } = new();
+    public List<VendorDto> Vendors { get; set; } = new();
     [JsonIgnore] public List<string> VerifiedAudits { get; } = new();
     public List<MarketPurchaseShelfDto> MarketPurchaseShelves { get; set; } = new();
 

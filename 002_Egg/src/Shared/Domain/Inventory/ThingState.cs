@@ -44,7 +44,9 @@ namespace Egg.Shared.Domain.Inventory
         InRecallTransit = 1L << 31,
         InRecycleTransit = 1L << 32,
         NeedToPurchase = 1L << 33,
-        InDispatchZoneForExport = 1L << 34
+        InDispatchZoneForExport = 1L << 34,
+        CrossDockedForDispatch = 1L << 35,
+        CrossDockedInTransit = 1L << 36
     }
 
     public static class ThingStateExtensions
