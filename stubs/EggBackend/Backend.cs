@@ -58,6 +58,7 @@ public static partial class Backend
         MapAudits(app, store);
         MapReturns(app, store);
         MapCrossDock(app, store);
+        MapIntra(app, store);
         return app;
     }
 

@@ -51,6 +51,11 @@ public class Shipment
     public bool Is15MinDelivery { get; set; }
     public bool IsReady { get; set; }
     public int? LockedByUserId { get; set; }
+
+    /// <summary>An intra-dispatch shipment's receiving warehouse, and who takes its returns back.</summary>
+    public int? DestinationWarehouseId { get; set; }
+    public string ReturnByEmployeeBadgeId { get; set; }
+    public Egg.Shared.Domain.SkuSlotDtoForWhOps[] UnknownItems { get; set; } = Array.Empty<Egg.Shared.Domain.SkuSlotDtoForWhOps>();
 }
 
 public class Shelf

@@ -8,7 +8,8 @@ namespace EggBackend;
 
 public static class Rules
 {
-    private const ThingState Picking = ThingState.HeldInShelfForLocal | ThingState.HeldInImportOverflowZone | ThingState.InIntraDispatchReceiveZone;
+    private const ThingState Picking = ThingState.HeldInShelfForLocal | ThingState.HeldInImportOverflowZone | ThingState.InIntraDispatchReceiveZone |
+                                      ThingState.HeldInShelfForIntraDispatch;
 
     /// <summary>
     /// The actions offered on a thing: those of its state, and for a shipment's thing, picking.
@@ -36,6 +37,10 @@ public static class Rules
         _ when state.HasAnyOverlap(ExportPicking) => new() { ThingAction.PickedForExportByStaff },
         ThingState.ExcessAvailableInShelf => new() { ThingAction.MovedFromShelfToShelfByStaff },
         ThingState.CrossDockedForDispatch => new() { ThingAction.SentToCrossDockRecipientWarehouseByStaff },
+        ThingState.InIntraReturnZone => new()
+        {
+            ThingAction.SendIntraReturnItemsToReshelvingZoneByStaff, ThingAction.SentToReturnZoneByStaff, ThingAction.SentToDispatchWarehouseByStaff
+        },
         ThingState.NeedToPurchase => new() { ThingAction.PurchasedFromMarketByStaff, ThingAction.MarketPurchaseFailedByStaff },
         ThingState.InImportBasket => new() { ThingAction.ShelvedByStaff, ThingAction.MovedToImportOverflowZoneByStaff },
         _ when state.HasAnyOverlap(Shelvable) => new() { ThingAction.ShelvedByStaff, ThingAction.ReportedDamagedByStaff },
@@ -109,6 +114,16 @@ public static class Rules
             case ThingAction.ReceivedCrossDockedReturnItemsByStaff:
             case ThingAction.CrossDockReceivedNonPerishablesByStaff:
                 (thing.State, thing.Location) = (ThingState.HeldInShelf, "Cross Dock Receive Zone");
+                break;
+            case ThingAction.SentToDispatchWarehouseByStaff:
+                thing.WarehouseId = store.Shipments.SingleOrDefault(s => s.ShipmentId == thing.ShipmentId)?.WarehouseId ?? thing.WarehouseId;
+                (thing.State, thing.Location, thing.ShipmentId) = (ThingState.HeldInShelf, "Intra Return Receive", null);
+                break;
+            case ThingAction.SendIntraReturnItemsToReshelvingZoneByStaff:
+                (thing.State, thing.Location, thing.ShipmentId) = (ThingState.InReturnReshelvingZone, "Returns Reshelving Zone", null);
+                break;
+            case ThingAction.SentToReturnZoneByStaff:
+                (thing.State, thing.Location, thing.ShipmentId) = (ThingState.InReturnZoneNeverAssigned, "Return Zone", null);
                 break;
             case ThingAction.PickedForExportByStaff:
                 (thing.State, thing.Location, thing.Room, thing.Floor) = (ThingState.InDispatchZoneForExport, "Export Dispatch Zone", "", "");

@@ -46,7 +46,8 @@ namespace Egg.Shared.Domain.Inventory
         NeedToPurchase = 1L << 33,
         InDispatchZoneForExport = 1L << 34,
         CrossDockedForDispatch = 1L << 35,
-        CrossDockedInTransit = 1L << 36
+        CrossDockedInTransit = 1L << 36,
+        InIntraReturnZone = 1L << 37
     }
 
     public static class ThingStateExtensions
