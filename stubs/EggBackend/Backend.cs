@@ -59,6 +59,7 @@ public static partial class Backend
         MapReturns(app, store);
         MapCrossDock(app, store);
         MapIntra(app, store);
+        MapTransport(app, store);
         return app;
     }
 

@@ -111,3 +111,24 @@ public class Complaint
     public Dictionary<string, int> LoggedShelves { get; set; } = new();
     public bool Completed { get; set; }
 }
+
+/// <summary>
+/// A package of the transport server: where it is, where it goes, and what happened to it.
+/// </summary>
+public class Package
+{
+    public string TrackingRef { get; set; }
+    public string MerchantRef { get; set; }
+    public string CurrentHub { get; set; }
+    public string ToHub { get; set; }
+    public string MerchantHub { get; set; }
+    public string Status { get; set; }
+    public Egg.Forms.Shared.DataModels.AddressInfoDto AddressInfo { get; set; }
+    public int SlotStartInMinutes { get; set; }
+    public decimal CashToCollect { get; set; }
+    public decimal StockValue { get; set; }
+    public string Weight { get; set; }
+
+    /// <summary>Newest first.</summary>
+    public List<Egg.Forms.Shared.DataModels.TransportTaskHistoryItemDto> History { get; set; } = new();
+}

@@ -40,6 +40,7 @@ public class Store
     public List<ShelfAuditTask> ShelfAuditTasks { get; set; } = new();
     public List<Complaint> Complaints { get; set; } = new();
     public List<VendorDto> Vendors { get; set; } = new();
+    public List<Package> Packages { get; set; } = new();
     [JsonIgnore] public List<string> VerifiedAudits { get; } = new();
     public List<MarketPurchaseShelfDto> MarketPurchaseShelves { get; set; } = new();
 

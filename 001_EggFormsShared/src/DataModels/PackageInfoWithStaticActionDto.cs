@@ -6,9 +6,9 @@ namespace Egg.Forms.Shared.DataModels
     public class PackageInfoWithStaticActionDto
     {
         /// <summary>
-        /// This holds the summary PackageInfoDto, not TransportTaskDto.
+        /// The package's latest history item, whose fields its page shows.
         /// </summary>
-        public PackageInfoDto Task { get; set; }
+        public TransportTaskHistoryItemDto Task { get; set; }
         public string ActionToPerform { get; set; }
     }
 
