@@ -34,6 +34,7 @@ namespace CynoRex.Droid
         {
             base.OnCreate(bundle);
 
+            Xamarin.Essentials.Platform.Init(this, bundle);
             global::Xamarin.Forms.Forms.Init(this, bundle);
             global::XamSvg.Setup.InitSvgLib();
             Acr.UserDialogs.UserDialogs.Init(this);
@@ -174,7 +175,7 @@ namespace CynoRex.Droid
                     intent.AddFlags(ActivityFlags.GrantWriteUriPermission);
                     intent.AddFlags(ActivityFlags.GrantPersistableUriPermission);
                     var file = new Java.IO.File(DownloadFilePath);
-                    var uri = Build.VERSION.SdkInt >= BuildVersionCodes.N ? FileProvider.GetUriForFile(ApplicationContext, ApplicationContext?.PackageName + ".provider", file) : Uri.FromFile(file);
+                    var uri = Build.VERSION.SdkInt >= BuildVersionCodes.N ? AndroidX.Core.Content.FileProvider.GetUriForFile(ApplicationContext, ApplicationContext?.PackageName + ".provider", file) : Uri.FromFile(file);
                     intent.SetDataAndType(uri, "application/vnd.android.package-archive");
                     await App.Current.Logout(true);
                     dialog?.Hide();

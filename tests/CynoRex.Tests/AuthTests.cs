@@ -36,6 +36,19 @@ namespace CynoRex.Tests
             Assert.Equal(1, unauthorizedCalls);
         }
 
+        [Fact]
+        public async Task LatestAppUpdate_IsReadFromTheServerForTheUpdateCheck()
+        {
+            await using var backend = await BackendHost.Start();
+            var state = new DeviceState();
+            var requester = new ApiRequester(() => { });
+            await new YolkRequests(state.GetYolkClient(), requester).EmailLogin("single@egg.test", "egg123");
+
+            var update = await new FarmRequests(state.EggFarmClient, requester).GetLatestAppUpdate();
+
+            Assert.Equal(("1", false), (update.Version, update.MandatoryUpdate));
+        }
+
         [Theory]
         [InlineData("admin@egg.test", "wrong")]
         [InlineData("nobody@egg.test", "egg123")]
