@@ -61,6 +61,16 @@ namespace CynoRex.Tests
 
         public string Answer(string answer) => Do($"answer {answer}");
 
+        /// <summary>A session of the seed's root user at one of the Dhaka warehouses.</summary>
+        public static AppSession At(string warehouse)
+        {
+            var session = new AppSession();
+            session.LogIn("admin@egg.test");
+            session.Row("Dhaka");
+            session.Row(warehouse);
+            return session;
+        }
+
         public string LogIn(string email, string password = "egg123")
         {
             Type("Email", email);

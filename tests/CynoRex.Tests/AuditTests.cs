@@ -9,15 +9,6 @@ namespace CynoRex.Tests
     /// </summary>
     public class AuditTests
     {
-        private static AppSession AtTejgaon()
-        {
-            var session = new AppSession();
-            session.LogIn("admin@egg.test");
-            session.Row("Dhaka");
-            session.Row("Tejgaon Warehouse");
-            return session;
-        }
-
         private static int RiceOnA01(AppSession session) =>
             session.Backend.Store.Things.Count(t => t.ProductVariantId == 101 && t.WarehouseId == 1 && t.Location == "A-01" &&
                                                     t.State == ThingState.HeldInShelf && !t.Removed);
@@ -25,7 +16,7 @@ namespace CynoRex.Tests
         [Fact]
         public void Audit_VerifiesARow_ReportsDamagedAndFoundThings_AndSendsNothingForAnEmptySearch()
         {
-            using var session = AtTejgaon();
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Audit");
             session.Do($"tap {session.Number("search")}");
             Assert.DoesNotContain("(0)", session.Screen);
@@ -51,7 +42,7 @@ namespace CynoRex.Tests
         [Fact]
         public void AuditTasks_AMatchingCountCompletesTheProduct_ADifferingOneGoesThroughTheDiscrepancyPage()
         {
-            using var session = AtTejgaon();
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Audit Tasks");
             session.Row("A-01");
             session.Row("Miniket Rice 5kg");
@@ -79,7 +70,7 @@ namespace CynoRex.Tests
         [Fact]
         public void ComplaintAudit_LogsAMissingQuantityOnAShelfAndCompletesTheProduct()
         {
-            using var session = AtTejgaon();
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Complaint Audit");
             session.Row("Miniket Rice 5kg");
             session.Row("A-01");

@@ -9,19 +9,10 @@ namespace CynoRex.Tests
     /// </summary>
     public class CrossDockTests
     {
-        private static AppSession AtKawranBazar()
-        {
-            var session = new AppSession();
-            session.LogIn("admin@egg.test");
-            session.Row("Dhaka");
-            session.Row("Kawran Bazar Sourcing");
-            return session;
-        }
-
         [Fact]
         public void Dispatch_SendsAVendorOrdersItemsOn_AndTheVendorLeavesTheList()
         {
-            using var session = AtKawranBazar();
+            using var session = AppSession.At("Kawran Bazar Sourcing");
             session.Row("Cross Dock Dispatch");
             session.Row("ACI Foods | 1");
             session.Row("Vendor Order #8001");
@@ -39,7 +30,7 @@ namespace CynoRex.Tests
         [Fact]
         public void Receive_TakesInRebalanceAndReturnItemsFromEachWarehouse()
         {
-            using var session = AtKawranBazar();
+            using var session = AppSession.At("Kawran Bazar Sourcing");
             session.Row("Cross Dock Receive");
             session.Do("tab 1");
             session.Row("Tejgaon Warehouse");
@@ -59,7 +50,7 @@ namespace CynoRex.Tests
         [Fact]
         public void ASearchWithNoMatch_ShowsNoItems()
         {
-            using var session = AtKawranBazar();
+            using var session = AppSession.At("Kawran Bazar Sourcing");
             session.Row("Cross Dock Dispatch");
             session.Do($"type {session.Number("search")} Unilever");
             session.Do($"tap {session.Number("search")}");

@@ -9,19 +9,10 @@ namespace CynoRex.Tests
     /// </summary>
     public class ExportTests
     {
-        private static AppSession AtAshulia()
-        {
-            var session = new AppSession();
-            session.LogIn("admin@egg.test");
-            session.Row("Dhaka");
-            session.Row("Ashulia Export");
-            return session;
-        }
-
         [Fact]
         public void CartonPicking_PicksCartonsForOrders_AndRefusesACountAboveThem()
         {
-            using var session = AtAshulia();
+            using var session = AppSession.At("Ashulia Export");
             session.Row("Carton Picking");
             session.Row("Miniket Rice 5kg");
             session.Type("", "4");
@@ -41,7 +32,7 @@ namespace CynoRex.Tests
         [Fact]
         public void CartonShelving_ShelvesCartonsOntoTheChosenShelf()
         {
-            using var session = AtAshulia();
+            using var session = AppSession.At("Ashulia Export");
             session.Row("Carton Shelving");
             session.Row("Soybean Oil 1L");
             session.Row("C-02");
@@ -54,7 +45,7 @@ namespace CynoRex.Tests
         [Fact]
         public void ExportPicking_PicksFromBothZonesForOneImportWarehouse()
         {
-            using var session = AtAshulia();
+            using var session = AppSession.At("Ashulia Export");
             session.Row("Export Picking");
             session.Row("Tejgaon Warehouse");
             Assert.Contains("Fresh Milk 1L", session.Screen);
@@ -72,7 +63,7 @@ namespace CynoRex.Tests
         [Fact]
         public void ExportSorting_SortsAProductToTwoImportWarehouses_AndReloadsWhenQuantitiesChange()
         {
-            using var session = AtAshulia();
+            using var session = AppSession.At("Ashulia Export");
             session.Row("Export Sorting");
             session.Row("Frozen Paratha 20pcs");
             session.Do($"toggle {session.Number("switch off")}");

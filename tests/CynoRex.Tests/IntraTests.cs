@@ -10,15 +10,6 @@ namespace CynoRex.Tests
     /// </summary>
     public class IntraTests
     {
-        private static AppSession At(string warehouse)
-        {
-            var session = new AppSession();
-            session.LogIn("admin@egg.test");
-            session.Row("Dhaka");
-            session.Row(warehouse);
-            return session;
-        }
-
         private static System.Collections.Generic.List<EggBackend.Thing> ThingsOf(AppSession session, int shipmentId, int productVariantId) =>
             session.Backend.Store.Things.Where(t => t.ProductVariantId == productVariantId &&
                                                     (t.ShipmentId == shipmentId || t.Location == "Intra Return Receive")).ToList();
@@ -26,7 +17,7 @@ namespace CynoRex.Tests
         [Fact]
         public void IntraDispatchPicking_PicksAShipmentForTheOtherWarehouse()
         {
-            using var session = At("Tejgaon Warehouse");
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Intra Dispatch Picking");
             session.Row("#6001");
             session.Row("Miniket Rice 5kg");
@@ -39,7 +30,7 @@ namespace CynoRex.Tests
         [Fact]
         public void IntraReceive_ReceivesAScannedShipmentAndReturnsItsReturnItems()
         {
-            using var session = At("Mirpur Warehouse");
+            using var session = AppSession.At("Mirpur Warehouse");
             var returning = ThingsOf(session, 6002, 104);
             session.Row("Intra Receive");
             Assert.Contains("[QR scanner]", session.Screen);
@@ -61,7 +52,7 @@ namespace CynoRex.Tests
         [Fact]
         public void IntraDispatchReturns_ByManualEntry_ShowsUnknownItems_ActsOnAProduct_AndReturnsTheRest()
         {
-            using var session = At("Mirpur Warehouse");
+            using var session = AppSession.At("Mirpur Warehouse");
             var returning = ThingsOf(session, 6003, 102);
             session.Row("Intra Dispatch Returns");
             session.Do("manual");
@@ -83,7 +74,7 @@ namespace CynoRex.Tests
         [Fact]
         public void AnUnknownTag_IsReportedAndChangesNothing()
         {
-            using var session = At("Mirpur Warehouse");
+            using var session = AppSession.At("Mirpur Warehouse");
             session.Row("Intra Dispatch Returns");
             session.Do("manual");
             session.Type("Eg: 2345A", "IDS-9999");

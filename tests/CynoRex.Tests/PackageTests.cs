@@ -8,22 +8,13 @@ namespace CynoRex.Tests
     /// </summary>
     public class PackageTests
     {
-        private static AppSession At(string warehouse)
-        {
-            var session = new AppSession();
-            session.LogIn("admin@egg.test");
-            session.Row("Dhaka");
-            session.Row(warehouse);
-            return session;
-        }
-
         private static EggBackend.Package Package(AppSession session, string trackingRef) =>
             session.Backend.Store.Packages.Single(p => p.TrackingRef == trackingRef);
 
         [Fact]
         public void ReceiveSort_SortsAPackageToAHub_AndASecondScanShowsItsNewState()
         {
-            using var session = At("Tejgaon Warehouse");
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Receive/Sort Packages");
             session.Do("scan TRK-1001");
             session.Do($"pick {session.Number("picker")} 1");
@@ -41,7 +32,7 @@ namespace CynoRex.Tests
         [Fact]
         public void ScanPackage_AtTheSortingHub_ShowsTheActionToPerform_AlsoByManualEntry()
         {
-            using var session = At("Sorting Hub Dhaka");
+            using var session = AppSession.At("Sorting Hub Dhaka");
             session.Row("Scan Package");
             session.Do("scan TRK-1003");
             Assert.Contains("Sort To TejgaonWarehouse", session.Screen);
@@ -60,7 +51,7 @@ namespace CynoRex.Tests
         [Fact]
         public void ReceiveSort_MarksAPackageMissing_AndAnUnknownReferenceIsSaidAndChangesNothing()
         {
-            using var session = At("Tejgaon Warehouse");
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Receive/Sort Packages");
             session.Do("scan TRK-1002");
             session.Do($"pick {session.Number("picker")} 1");
@@ -80,7 +71,7 @@ namespace CynoRex.Tests
         [Fact]
         public void AnActionTheServerRefuses_IsShownWithoutCrashing()
         {
-            using var session = At("Tejgaon Warehouse");
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Receive/Sort Packages");
             session.Do("scan TRK-1001");
             Package(session, "TRK-1001").CurrentHub = "MirpurWarehouse";

@@ -10,22 +10,13 @@ namespace CynoRex.Tests
     /// </summary>
     public class ProductOpsTests
     {
-        private static AppSession At(string warehouse)
-        {
-            var session = new AppSession();
-            session.LogIn("admin@egg.test");
-            session.Row("Dhaka");
-            session.Row(warehouse);
-            return session;
-        }
-
         private static System.Collections.Generic.IEnumerable<EggBackend.Thing> Things(AppSession session, int productVariantId, int warehouseId) =>
             session.Backend.Store.Things.Where(t => t.ProductVariantId == productVariantId && t.WarehouseId == warehouseId && !t.Removed);
 
         [Fact]
         public void ImportShelving_ShelvesWhatFitsAndSendsTheRestToTheOverflowZone()
         {
-            using var session = At("Tejgaon Warehouse");
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Import Shelving");
             session.Row("Fresh Milk 1L");
             session.Row("P-01");
@@ -43,7 +34,7 @@ namespace CynoRex.Tests
         [Fact]
         public void Sorting_SendsThingsToTheirWarehouses_OnlyWithEverySwitchOn()
         {
-            using var session = At("Kawran Bazar Sourcing");
+            using var session = AppSession.At("Kawran Bazar Sourcing");
             session.Row("Sorting");
             session.Row("Miniket Rice 5kg");
             session.Do($"toggle {session.Number("switch off")}");
@@ -60,7 +51,7 @@ namespace CynoRex.Tests
         [Fact]
         public void Sorting_ThingsGoneFromTheIncomingZoneReloadTheSplit()
         {
-            using var session = At("Kawran Bazar Sourcing");
+            using var session = AppSession.At("Kawran Bazar Sourcing");
             session.Row("Sorting");
             session.Row("Miniket Rice 5kg");
             session.Do($"toggle {session.Number("switch off")}");
@@ -76,7 +67,7 @@ namespace CynoRex.Tests
         [Fact]
         public void ProductShelving_ShelvesFromTheTransferZone_AndInAPotWarehouseFromBothZones()
         {
-            using var session = At("Tejgaon Warehouse");
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Product Shelving");
             session.Row("Potato Chips 50g");
             session.Row("B-01");
@@ -103,7 +94,7 @@ namespace CynoRex.Tests
         [Fact]
         public void FrozenPerishableShelving_TransfersThenShelvesAtTheDestinationShelf()
         {
-            using var session = At("Tejgaon Warehouse");
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Frozen Perishable Shelving");
             session.Row("Frozen Paratha 20pcs");
             session.Do($"pick {session.Number("picker")} 1");
@@ -123,7 +114,7 @@ namespace CynoRex.Tests
         [Fact]
         public void LeftoverZones_ActOnARowsThings()
         {
-            using var session = At("Tejgaon Warehouse");
+            using var session = AppSession.At("Tejgaon Warehouse");
             var overflow = Things(session, 101, 1).Where(t => t.State == ThingState.HeldInImportOverflowZone).ToList();
             session.Row("Import Overflow Zone");
             session.Row("Miniket Rice 5kg");
@@ -151,7 +142,7 @@ namespace CynoRex.Tests
         [Fact]
         public void ALongList_PagesAndSearches()
         {
-            using var session = At("Tejgaon Warehouse");
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Product Shelving");
             Assert.Contains("Page 1 of 2", session.Screen);
             Assert.DoesNotContain("Spice Mix 25", session.Screen);
@@ -169,7 +160,7 @@ namespace CynoRex.Tests
         [Fact]
         public void AProductLockedOnTheServer_IsReleasedWhenTheListAppearsAgain()
         {
-            using var session = At("Tejgaon Warehouse");
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Import Overflow Zone");
             session.Row("Miniket Rice 5kg");
             var overflow = Things(session, 101, 1).Where(t => t.State == ThingState.HeldInImportOverflowZone).ToList();

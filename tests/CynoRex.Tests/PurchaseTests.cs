@@ -9,19 +9,10 @@ namespace CynoRex.Tests
     /// </summary>
     public class PurchaseTests
     {
-        private static AppSession AtTejgaon()
-        {
-            var session = new AppSession();
-            session.LogIn("admin@egg.test");
-            session.Row("Dhaka");
-            session.Row("Tejgaon Warehouse");
-            return session;
-        }
-
         [Fact]
         public void MarketPurchase_BuysAProductOntoAPurchaseShelf_AndTheCategoryCountsFollow()
         {
-            using var session = AtTejgaon();
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Market Purchase");
             session.Row("Need To Purchase | 2");
             session.Row("Fresh Milk 1L");
@@ -39,7 +30,7 @@ namespace CynoRex.Tests
         [Fact]
         public void MarketPurchase_RefusesACountAboveTheNeedAndAMissingShelf()
         {
-            using var session = AtTejgaon();
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Market Purchase");
             session.Row("Need To Purchase");
             session.Row("Soybean Oil 1L");
@@ -59,7 +50,7 @@ namespace CynoRex.Tests
         [Fact]
         public void MergePurchase_MergesAShipmentsPurchases_AndTheResidueCountMatchesTheServer()
         {
-            using var session = AtTejgaon();
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Merge Purchase");
             Assert.Contains("Residue (1)", session.Screen);
             session.Row("#5005");
@@ -74,7 +65,7 @@ namespace CynoRex.Tests
         [Fact]
         public void PurchaseResidue_PutsARowsThingsOnAShelf()
         {
-            using var session = AtTejgaon();
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Merge Purchase");
             session.Tool("Residue (1)");
             Assert.Contains("==== Market Purchase Residue ====", session.Screen);

@@ -9,19 +9,10 @@ namespace CynoRex.Tests
     /// </summary>
     public class ReturnsTests
     {
-        private static AppSession AtTejgaon()
-        {
-            var session = new AppSession();
-            session.LogIn("admin@egg.test");
-            session.Row("Dhaka");
-            session.Row("Tejgaon Warehouse");
-            return session;
-        }
-
         [Fact]
         public void Returns_PutsAShipmentsThingsBack_AndTheCategoryCountDrops()
         {
-            using var session = AtTejgaon();
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Returns");
             session.Row("Previously Assigned | 1");
             session.Row("#5007");
@@ -39,7 +30,7 @@ namespace CynoRex.Tests
         [Fact]
         public void PerishableReturns_ActOnAProductsThings()
         {
-            using var session = AtTejgaon();
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Returns");
             session.Row("Returned From CDVN");
             session.Row("Fresh Milk 1L");
@@ -51,7 +42,7 @@ namespace CynoRex.Tests
         [Fact]
         public void ReturnsResidue_AddsAnItemFoundInACorner_AndRefusesACountOfZero()
         {
-            using var session = AtTejgaon();
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Returns");
             session.Tool("Residue (1)");
             session.Tool("Add Item");
@@ -75,7 +66,7 @@ namespace CynoRex.Tests
         [Fact]
         public void StockRebalance_MovesAShelfsExcessToAnotherShelf_AndTheTaskCountDrops()
         {
-            using var session = AtTejgaon();
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Stock Rebalance");
             session.Row("Rack");
             session.Row("Soybean Oil 1L");

@@ -10,22 +10,13 @@ namespace CynoRex.Tests
     /// </summary>
     public class ReturnsZoneTests
     {
-        private static AppSession At(string warehouse)
-        {
-            var session = new AppSession();
-            session.LogIn("admin@egg.test");
-            session.Row("Dhaka");
-            session.Row(warehouse);
-            return session;
-        }
-
         private static System.Collections.Generic.List<EggBackend.Thing> Things(AppSession session, int productVariantId) =>
             session.Backend.Store.Things.Where(t => t.ProductVariantId == productVariantId && !t.Removed).ToList();
 
         [Fact]
         public void ReturnsReshelving_ShelvesReturnsAndRaisesThePickedCount()
         {
-            using var session = At("Tejgaon Warehouse");
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Returns Reshelving");
             Assert.Contains("40\n100\n0.00", session.Screen.Replace("\r", ""));
             session.Row("Potato Chips 50g");
@@ -40,7 +31,7 @@ namespace CynoRex.Tests
         [Fact]
         public void ReviewShelvesAndVendorReplacement_ActOnTheirRows()
         {
-            using var session = At("Tejgaon Warehouse");
+            using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Review Shelves");
             session.Row("Soybean Oil 1L");
             session.Type("", "1");
@@ -60,7 +51,7 @@ namespace CynoRex.Tests
         [Fact]
         public void RecallAndRecycleTransit_ShowEachWarehousesOwnThingsAndReceiveThem()
         {
-            using var session = At("Kawran Bazar Sourcing");
+            using var session = AppSession.At("Kawran Bazar Sourcing");
             session.Row("Recall Transit");
             Assert.Contains("(0) Mirpur Warehouse", session.Screen);
             session.Row("Mirpur Warehouse");
@@ -85,7 +76,7 @@ namespace CynoRex.Tests
         [Fact]
         public void RecycleZone_RecyclesARowsThings()
         {
-            using var session = At("Kawran Bazar Sourcing");
+            using var session = AppSession.At("Kawran Bazar Sourcing");
             session.Row("Recycle Zone");
             Assert.Contains("Golden Harvest", session.Screen);
             session.Row("Frozen Paratha 20pcs");
