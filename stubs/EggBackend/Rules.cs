@@ -175,29 +175,6 @@ public static class Rules
     }
 
     /// <summary>
-    /// The store's things grouped as the app shows them: one group a product and place.
-    /// </summary>
-    public static List<HomogeneousThingsDto> Homogeneous(Store store, IEnumerable<Thing> things, Func<Thing, Dictionary<string, string>> info) =>
-        things.GroupBy(t => (t.ProductVariantId, t.Location, t.State))
-            .Select(g => new HomogeneousThingsDto
-            {
-                Things = g.Select(t => new ThingDto { ThingId = t.ThingId, Version = t.Version }).ToList(),
-                ProductVariant = store.Product(g.Key.ProductVariantId),
-                ThingState = g.Key.State,
-                Location = g.Key.Location,
-                Room = g.First().Room,
-                Floor = g.First().Floor,
-                AvailableActions = ActionsFor(g.First()),
-                ActionArgOptions = new Dictionary<ThingAction, IEnumerable<string>>
-                {
-                    [ThingAction.ShelvedByStaff] = ShelfOptions(store, g.ToList()).options
-                },
-                InfoDictionary = info(g.First())
-            })
-            .OrderBy(h => h.Location)
-            .ToList();
-
-    /// <summary>
     /// The shelves the things may go to, as "name|room|floor|zone|count|free places|thing ids...":
     /// the things are shared out over the product's shelves by their free places, and what no
     /// shelf takes is left out (the rest).

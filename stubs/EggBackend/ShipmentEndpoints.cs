@@ -80,11 +80,19 @@ public static partial class Backend
                 shipment.LockedByUserId = user.Id;
                 var state = ParseState(stateStr) ?? 0;
                 var things = store.ThingsIn(warehouseId, state).Where(t => t.ShipmentId == shipmentId);
-                return Results.Ok(Rules.Homogeneous(store, things, t => new Dictionary<string, string>
-                {
-                    ["Shipment"] = $"#{shipment.Prefix}-{shipment.Postfix}",
-                    ["State"] = t.State.ToString()
-                }));
+                // One group a product and place, as the app shows them.
+                return Results.Ok(things.GroupBy(t => (t.ProductVariantId, t.Location, t.State))
+                    .Select(g =>
+                    {
+                        var group = Group(store, g.ToList(), Rules.ActionsFor(g.First()), Rules.ShelfOptions(store, g.ToList()).options);
+                        group.InfoDictionary = new Dictionary<string, string>
+                        {
+                            ["Shipment"] = $"#{shipment.Prefix}-{shipment.Postfix}", ["State"] = g.Key.State.ToString()
+                        };
+                        return group;
+                    })
+                    .OrderBy(h => h.Location)
+                    .ToList());
             });
 
         ops.MapPost("/UnlockSelectedShipment", (int shipmentId, int warehouseId, HttpContext context) =>
