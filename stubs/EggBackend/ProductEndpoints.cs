@@ -93,8 +93,9 @@ public static partial class Backend
             var things = Lock(store.ThingsIn(warehouseId, ParseState(stateStr) ?? 0)
                 .Where(t => t.ProductVariantId == productVariantId)
                 .Where(t => string.IsNullOrEmpty(contextualLocation) || t.Location == contextualLocation), user.Id, overrideAssignment);
+            // Nothing left to lock answers null: the page that asked closes.
             if (things.Count == 0)
-                return Refuse(WarehouseOpsErrorCode.OperationNotAllowed);
+                return Results.Json<HomogeneousThingsDto>(null);
             var actions = Rules.ActionsFor(things[0]);
             return Results.Ok(Group(store, things, actions,
                 actions.Contains(ThingAction.ShelvedByStaff) ? Rules.ShelfOptions(store, things).options : null));
