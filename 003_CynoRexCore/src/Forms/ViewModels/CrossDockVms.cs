@@ -199,6 +199,8 @@ namespace CynoRex.Core.Forms.ViewModels
         protected override void ShowPage(List<CrossDockedProductDto> items) =>
             FilteredProductVariants = new ObservableCollection<CrossDockedProductDto>(items);
 
+        /// <summary>The page hands its row selections here.</summary>
+        [SuppressPropertyChangedWarnings]
         public async Task OnSelectedItemChanged(SelectedItemChangedEventArgs e)
         {
             if (e.SelectedItem is not CrossDockedProductDto item)

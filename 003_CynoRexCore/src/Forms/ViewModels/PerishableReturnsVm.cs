@@ -38,6 +38,8 @@ namespace CynoRex.Core.Forms.ViewModels
         protected override void ShowPage(List<ProductTaskDto> items) =>
             FilteredProductVariants = new ObservableCollection<ProductTaskDto>(items);
 
+        /// <summary>The page hands its row selections here.</summary>
+        [SuppressPropertyChangedWarnings]
         public async Task OnSelectedItemChanged(SelectedItemChangedEventArgs e)
         {
             if (e.SelectedItem is not ProductTaskDto item)
