@@ -111,11 +111,7 @@ public static partial class Backend
                 thing.LockedByUserId = null;
                 thing.Version++;
             }
-            if (things.Count <= BackgroundJobThreshold)
-                return Results.Ok("completed");
-            var jobId = $"job-{store.CompletedJobIds.Count + 1}";
-            store.CompletedJobIds.Add(jobId);
-            return Results.Ok(jobId);
+            return Results.Ok(SortingResult(store, things.Count));
         });
     }
 }

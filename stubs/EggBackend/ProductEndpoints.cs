@@ -136,13 +136,7 @@ public static partial class Backend
                 thing.LockedByUserId = null;
                 thing.Version++;
             }
-            // Large batches run as a background job on the real server; here it is done at once
-            // and its id kept for the status calls.
-            if (things.Count <= BackgroundJobThreshold)
-                return Results.Ok("completed");
-            var jobId = $"job-{store.CompletedJobIds.Count + 1}";
-            store.CompletedJobIds.Add(jobId);
-            return Results.Ok(jobId);
+            return Results.Ok(SortingResult(store, things.Count));
         });
 
         ops.MapGet("/GetHangfireBatchStatus", (string jobId) => store.CompletedJobIds.Contains(jobId) ? "Succeeded" : "Failed");
@@ -164,4 +158,18 @@ public static partial class Backend
 
     /// <summary>Sorting more things than this answers with a job id instead of "completed".</summary>
     private const int BackgroundJobThreshold = 10;
+
+    /// <summary>
+    /// What a sort answers: "completed", or for a large batch the id of the background job that
+    /// does it on the real server. Here the work is done at once and the id kept for the status
+    /// calls.
+    /// </summary>
+    private static string SortingResult(Store store, int thingCount)
+    {
+        if (thingCount <= BackgroundJobThreshold)
+            return "completed";
+        var jobId = $"job-{store.CompletedJobIds.Count + 1}";
+        store.CompletedJobIds.Add(jobId);
+        return jobId;
+    }
 }

@@ -59,21 +59,14 @@ namespace CynoRex.Core.Forms.ViewModels
         public void InitializeShipmentGroupFilter()
         {
             _unfilteredShipmentTasks = GroupedReturnShipmentTasks;
-            AvailableShipmentGroupFilters = new[] { ShipmentOpsVm.AllShipmentGroups }
-                .Concat(_unfilteredShipmentTasks.SelectMany(g => g).Select(t => t.ShipmentGroupColorLongDescriptor).Distinct().OrderBy(g => g))
-                .ToList();
+            AvailableShipmentGroupFilters = ShipmentOpsVm.GroupFilters(_unfilteredShipmentTasks.SelectMany(g => g));
             SelectedShipmentGroupFilter = ShipmentOpsVm.AllShipmentGroups;
             FilterShipmentTasks();
         }
 
         public void FilterShipmentTasks()
         {
-            var group = SelectedShipmentGroupFilter ?? ShipmentOpsVm.AllShipmentGroups;
-            GroupedReturnShipmentTasks = group == ShipmentOpsVm.AllShipmentGroups
-                ? _unfilteredShipmentTasks
-                : new ObservableCollection<ObservableGrouping<string, ShipmentTaskDtoWithTimer>>(_unfilteredShipmentTasks
-                    .Select(g => new ObservableGrouping<string, ShipmentTaskDtoWithTimer>(g.Key, g.Where(t => t.ShipmentGroupColorLongDescriptor == group)))
-                    .Where(g => g.Count > 0));
+            GroupedReturnShipmentTasks = ShipmentOpsVm.InShipmentGroup(_unfilteredShipmentTasks, SelectedShipmentGroupFilter, t => t);
             NoItemsToShow = !GroupedReturnShipmentTasks.Any(g => g.Count > 0);
         }
 

@@ -49,23 +49,14 @@ namespace CynoRex.Core.Forms.ViewModels
         public void InitalizeShipmentGroupFilter()
         {
             _unfilteredShipmentTasks = GroupedShipmentTasks;
-            AvailableShipmentGroupFilters = new[] { AllShipmentGroups }
-                .Concat(Tasks(_unfilteredShipmentTasks).Select(t => t.ShipmentGroupColorLongDescriptor).Distinct().OrderBy(g => g))
-                .ToList();
+            AvailableShipmentGroupFilters = GroupFilters(Tasks(_unfilteredShipmentTasks));
             SelectedShipmentGroupFilter = AllShipmentGroups;
             FilterShipmentTasks();
         }
 
         public void FilterShipmentTasks()
         {
-            var group = SelectedShipmentGroupFilter ?? AllShipmentGroups;
-            GroupedShipmentTasks = group == AllShipmentGroups
-                ? _unfilteredShipmentTasks
-                : new ObservableCollection<ObservableGrouping<string, KeyValuePair<WarehouseOpsType, ShipmentTaskDtoWithTimer>>>(
-                    _unfilteredShipmentTasks
-                        .Select(g => new ObservableGrouping<string, KeyValuePair<WarehouseOpsType, ShipmentTaskDtoWithTimer>>(
-                            g.Key, g.Where(t => t.Value.ShipmentGroupColorLongDescriptor == group)))
-                        .Where(g => g.Count > 0));
+            GroupedShipmentTasks = InShipmentGroup(_unfilteredShipmentTasks, SelectedShipmentGroupFilter, t => t.Value);
             NoItemsToShow = !Tasks(GroupedShipmentTasks).Any();
             _onShipmentTasksFiltered();
         }
@@ -84,6 +75,24 @@ namespace CynoRex.Core.Forms.ViewModels
             foreach (var task in Tasks(_unfilteredShipmentTasks).Concat(Tasks(GroupedShipmentTasks)))
                 task.StopTimer();
         }
+
+        /// <summary>
+        /// The shipment groups to offer for the given tasks: all groups, then each group once.
+        /// </summary>
+        public static List<string> GroupFilters(IEnumerable<ShipmentTaskDtoWithTimer> tasks) =>
+            new[] { AllShipmentGroups }.Concat(tasks.Select(t => t.ShipmentGroupColorLongDescriptor).Distinct().OrderBy(g => g)).ToList();
+
+        /// <summary>
+        /// The tasks of one shipment group (all of them for none or "All Groups"), leaving out the
+        /// slots that keep none.
+        /// </summary>
+        public static ObservableCollection<ObservableGrouping<string, T>> InShipmentGroup<T>(
+            ObservableCollection<ObservableGrouping<string, T>> groups, string group, Func<T, ShipmentTaskDtoWithTimer> task) =>
+            group == null || group == AllShipmentGroups
+                ? groups
+                : new ObservableCollection<ObservableGrouping<string, T>>(groups
+                    .Select(g => new ObservableGrouping<string, T>(g.Key, g.Where(t => task(t).ShipmentGroupColorLongDescriptor == group)))
+                    .Where(g => g.Count > 0));
 
         private static IEnumerable<ShipmentTaskDtoWithTimer> Tasks(
             IEnumerable<ObservableGrouping<string, KeyValuePair<WarehouseOpsType, ShipmentTaskDtoWithTimer>>> groups) =>
