@@ -108,7 +108,6 @@ namespace CynoRex.Core
             State.CookieJson = null;
             Preferences.Save(BaseDeviceState.UserKey, null);
             Preferences.Save(BaseDeviceState.CookieKey, null);
-            State.ReInitializeEggFarmAndTransport();
             MainPage = new NavigationPage(new LoginPageFactory(this).LoginPage);
         }
 

@@ -261,11 +261,19 @@ public sealed class Screen : IDisposable
             case "row" when parts.Length == 3 && Target(parts[1]) is ListView listView:
                 TapRow(listView, int.Parse(parts[2]));
                 break;
+            case "pull" when parts.Length >= 2 && Target(parts[1]) is ListView { IsPullToRefreshEnabled: true } pulled:
+                // As the finger pulling the list down: the renderer starts the refresh.
+                ((IListViewController) pulled).SendRefreshing();
+                break;
             case "tab" when parts.Length >= 2 && _visiblePages.OfType<TabbedPage>().LastOrDefault() is { } tabbedPage:
                 tabbedPage.CurrentPage = tabbedPage.Children[int.Parse(parts[1])];
                 break;
             case "tool" when parts.Length >= 2 && Target(parts[1]) is ToolbarItem toolbarItem:
                 ((IMenuItemController) toolbarItem).Activate();
+                break;
+            case "back" when _scanner.IsScanning:
+                // As Android's back key on the scanner activity: it closes, the page stays.
+                _scanner.Close();
                 break;
             case "back":
                 // As Android's back key: the page handles it, or the navigation pops.
@@ -282,7 +290,7 @@ public sealed class Screen : IDisposable
                 _scanner.Manual();
                 break;
             default:
-                Console.WriteLine("!! commands: type N TEXT, tap N, pick N INDEX, toggle N, row N K, tab N, tool N, back, answer X, scan TEXT, manual, quit");
+                Console.WriteLine("!! commands: type N TEXT, tap N, pick N INDEX, toggle N, row N K, pull N, tab N, tool N, back, answer X, scan TEXT, manual, quit");
                 break;
         }
         return true;

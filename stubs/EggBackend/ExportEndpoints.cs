@@ -41,7 +41,7 @@ public static partial class Backend
                                                    c.State == CartonStateFor(opsType) && c.Location == contextualLocation &&
                                                    (c.LockedByUserId == null || c.LockedByUserId == user.Id)).ToList();
             if (cartons.Count == 0)
-                return Refuse(WarehouseOpsErrorCode.OperationNotAllowed);
+                return Results.Json<HomogeneousCartonsDto>(null);
             cartons.ForEach(c => c.LockedByUserId = user.Id);
             var product = store.Product(productVariantId);
             var shelves = store.Shelves.Where(s => s.WarehouseId == warehouseId && s.StoreLocationType == product.StoreLocationType)

@@ -33,6 +33,9 @@ public static partial class Backend
         foreach (var thing in store.Things.Where(t => t.LockedByUserId == userId && t.ProductVariantId == productVariantId &&
                                                       (state == null || t.State.HasAnyOverlap(state.Value))))
             thing.LockedByUserId = null;
+        foreach (var carton in store.Cartons.Where(c => c.LockedByUserId == userId && c.ProductVariantId == productVariantId &&
+                                                        (state == null || c.State.HasAnyOverlap(state.Value))))
+            carton.LockedByUserId = null;
     }
 
     /// <summary>

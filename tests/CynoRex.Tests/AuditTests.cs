@@ -33,10 +33,20 @@ namespace CynoRex.Tests
             session.Do($"pick {session.Number("picker")} 1");
             session.Tap("Report");
             Assert.Equal(3, RiceOnA01(session));
+            Assert.Contains("Current Quantity :\n3", session.Screen);
 
             session.Tap("Log Found Items");
             session.Tap("Report");
             Assert.Equal(4, RiceOnA01(session));
+
+            // Three of the four go elsewhere meanwhile: the count the page still offers is refused, and said so.
+            foreach (var thing in session.Backend.Store.ThingsIn(1, ThingState.HeldInShelf).Where(t => t.ProductVariantId == 101 && t.Location == "A-01").Take(3).ToList())
+                thing.Removed = true;
+            session.Tap("Log Damaged");
+            session.Do($"pick {session.Number("picker")} 3");
+            session.Tap("Report");
+            Assert.Contains("<<alert>> Error: Cant Perform Action Due To Current Qty", session.Screen);
+            Assert.Equal(1, RiceOnA01(session));
         }
 
         [Fact]
@@ -68,16 +78,15 @@ namespace CynoRex.Tests
         }
 
         [Fact]
-        public void ComplaintAudit_LogsAMissingQuantityOnAShelfAndCompletesTheProduct()
+        public void ComplaintAudit_LogsTheObservedQuantityOfAMissingItemOnAShelfAndCompletesTheProduct()
         {
             using var session = AppSession.At("Tejgaon Warehouse");
             session.Row("Complaint Audit");
             session.Row("Miniket Rice 5kg");
             session.Row("A-01");
-            Assert.Contains("Log Missing Quantity", session.Screen);
             session.Type("", "2");
-            session.Tap("Log Missing Quantity");
-            Assert.Equal(3, RiceOnA01(session));
+            session.Tap("Log Observed Quantity");
+            Assert.Equal(2, RiceOnA01(session));
 
             session.Tap("Complete Product Audit");
 

@@ -21,6 +21,11 @@ namespace CynoRex.Tests
             session.Answer("ok");
             Assert.All(session.Backend.Store.Cartons.Where(c => c.ProductVariantId == 101), c => Assert.Equal(1, c.Version));
 
+            // Backing out releases the cartons the page locked.
+            session.Do("back");
+            Assert.All(session.Backend.Store.Cartons.Where(c => c.ProductVariantId == 101), c => Assert.Null(c.LockedByUserId));
+
+            session.Row("Miniket Rice 5kg");
             session.Type("", "3");
             session.Tap("Report");
 

@@ -36,7 +36,8 @@ namespace CynoRex.Tests
             session.Row("Fresh Milk 1L");
             session.Tap("Report");
 
-            Assert.DoesNotContain(session.Backend.Store.Things, t => t.State == ThingState.InReturnZoneReturnedFromCdvn && !t.Removed);
+            Assert.Equal(new[] { 103, 103 }, session.Backend.Store.Things
+                .Where(t => t.State == ThingState.InReturnZoneReturnedFromCdvn && !t.Removed).Select(t => t.ProductVariantId));
         }
 
         [Fact]
@@ -72,8 +73,7 @@ namespace CynoRex.Tests
             session.Row("Soybean Oil 1L");
             session.Row("A-02");
             session.Tap("Report");
-            // The summary's row opens the location's page twice (its handler and its view model).
-            session.Do("back");
+            // One tap on the summary's row opened one page: two backs lead to the summary.
             session.Do("back");
             session.Do("back");
 

@@ -53,8 +53,11 @@ namespace CynoRex.Core.Forms.ViewModels
             }
             var cartons = await FarmRequests.LockAndGetCartonsForProductAtWarehouse(_opsType, _warehouse.Id,
                 item.ProductVariant.ProductVariantId, item.ContextualLocation);
-            if (cartons != null)
-                await App.Current.NavigateTo(new ReportCartonsActionPage(_warehouse, cartons, cartons.Cartons.Count));
+            if (cartons == null)
+                return;
+            // Recorded as the things' pages do, so this page's unlock on appearing releases them.
+            (App.Current.LockedProductVariantId, App.Current.LockedThingsState) = (item.ProductVariant.ProductVariantId, item.ThingState);
+            await App.Current.NavigateTo(new ReportCartonsActionPage(_warehouse, cartons, cartons.Cartons.Count));
         }
     }
 }

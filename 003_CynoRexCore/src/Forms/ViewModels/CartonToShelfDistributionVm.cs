@@ -52,6 +52,7 @@ namespace CynoRex.Core.Forms.ViewModels
                 await App.Current.PopPage();
                 return;
             }
+            (App.Current.LockedProductVariantId, App.Current.LockedThingsState) = (_itemToOperateOn.ProductVariant.ProductVariantId, _itemToOperateOn.ThingState);
             CartonsWithShelvesAndQuantities = new ObservableCollection<ShelfDisplay>(
                 (_cartons.ActionArgOptions.GetOrDefault(ThingAction.ShelvedByStaff) ?? Enumerable.Empty<string>())
                 .Select(option => option.Split('|'))

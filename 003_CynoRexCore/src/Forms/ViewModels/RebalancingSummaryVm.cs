@@ -60,11 +60,14 @@ namespace CynoRex.Core.Forms.ViewModels
         [UsedImplicitly]
         public async void OnSelectedItemChanged()
         {
-            if (SelectedItem == null)
+            var item = SelectedItem;
+            if (item == null)
                 return;
+            // Cleared first, so the page's ItemSelected handler calling again opens nothing more.
+            SelectedItem = null;
 
             // One page is opened per store location type, showing that area's rebalancing tasks.
-            await App.Current.NavigateTo(new RebalancingPage(_warehouse, SelectedItem.StoreLocationType));
+            await App.Current.NavigateTo(new RebalancingPage(_warehouse, item.StoreLocationType));
         }
     }
 }

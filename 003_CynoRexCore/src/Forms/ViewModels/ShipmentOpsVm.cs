@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using CynoRex.Core.Annotations;
 using CynoRex.Core.Forms.DataModels;
 using Egg.Forms.Shared.DataModels;
 using Egg.Forms.Shared.Extensions;
@@ -60,6 +61,12 @@ namespace CynoRex.Core.Forms.ViewModels
             NoItemsToShow = !Tasks(GroupedShipmentTasks).Any();
             _onShipmentTasksFiltered();
         }
+
+        /// <summary>
+        /// A list handed in ends a pull to refresh.
+        /// </summary>
+        [UsedImplicitly]
+        private void OnGroupedShipmentTasksChanged() => IsRefreshing = false;
 
         /// <summary>
         /// Starts the countdowns of the tasks shown, which may have been handed in just now.

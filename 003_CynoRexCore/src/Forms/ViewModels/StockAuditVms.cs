@@ -1,12 +1,15 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using CynoRex.Core.Annotations;
 using CynoRex.Core.Pages.Content;
+using Egg.Forms.Shared.Extensions;
 using Egg.Shared.Backend.Domain.Inventory;
 using Egg.Shared.Domain.Fulfillment;
 using Egg.Wire.Domain.Inventory;
+using Egg.Wire.ErrorCode;
 using PropertyChanged;
 using Xamarin.Forms;
 
@@ -106,11 +109,24 @@ namespace CynoRex.Core.Forms.ViewModels
                 await UserDialogs.Instance.AlertAsync("Nothing to report.", "Invalid Number");
                 return;
             }
-            var updated = await FarmRequests.ReportStockAction(_warehouse.Id, SelectedAuditItem, ActionToPerform, count, inCartons);
+            StockDto updated;
+            try
+            {
+                updated = await FarmRequests.ReportStockAction(_warehouse.Id, SelectedAuditItem, ActionToPerform, count, inCartons);
+            }
+            catch (ErrorCodeException ece)
+            {
+                await UserDialogs.Instance.AlertAsync(ece.Message.ExtractErrorMessage(), "Error");
+                return;
+            }
             if (updated == null)
                 return;
             SelectedAuditItem = updated;
             _setupPickers();
+            // The Audit Item page beneath shows the item as it is now.
+            var itemPage = ((NavigationPage) App.Current.MainPage).Navigation.NavigationStack.OfType<StockItemOpsPage>().LastOrDefault();
+            if (itemPage != null)
+                itemPage.Vm.SelectedAuditItem = updated;
             UserDialogs.Instance.Toast("Reported", TimeSpan.FromSeconds(1));
             await App.Current.PopPage();
         }
