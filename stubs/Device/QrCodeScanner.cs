@@ -35,6 +35,8 @@ public sealed class QrCodeScanner : IQrCodeScanner
         _successfulScanAction?.Invoke(text);
     }
 
+    public void Close() => IsScanning = false;
+
     public void Manual()
     {
         IsScanning = false;

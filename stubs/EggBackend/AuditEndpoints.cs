@@ -165,8 +165,10 @@ public static partial class Backend
             if (quantity > things.Count)
                 return Refuse(WarehouseOpsErrorCode.CantPerformActionDueToCurrentQty);
             complaint.LoggedShelves[shelfName] = quantity;
-            // Missing things are missing from the shelf; the other complaints take what is bad off it.
-            foreach (var thing in things.Take(quantity))
+            // For missing things the number is what is still on the shelf, and the rest are gone; the
+            // other complaints take the number of bad things off it.
+            var gone = complaint.ComplaintType == Egg.Shared.Domain.Complaints.ComplaintType.ItemMissing ? things.Skip(quantity) : things.Take(quantity);
+            foreach (var thing in gone)
                 thing.Removed = true;
             return Results.Ok(new { });
         });

@@ -10,7 +10,8 @@ public static partial class Backend
 {
     public const string SessionCookie = "EggSession";
 
-    private static readonly string[] OpenPaths = { "/api/Auth/Login", "/api/Auth/OtpLogin", "/api/Auth/RequestOtpWithApiKey" };
+    private static readonly string[] OpenPaths = { "/api/Auth/Login", "/api/Auth/OtpLogin", "/api/Auth/RequestOtpWithApiKey",
+        "/api/WarehouseOps/GetLatestAppUpdate" };
 
     /// <summary>
     /// The stand-in on the given address ("http://127.0.0.1:0" for a free port), with the data of

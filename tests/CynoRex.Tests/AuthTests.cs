@@ -37,12 +37,11 @@ namespace CynoRex.Tests
         }
 
         [Fact]
-        public async Task LatestAppUpdate_IsReadFromTheServerForTheUpdateCheck()
+        public async Task LatestAppUpdate_IsReadFromTheServerForTheUpdateCheckBeforeAnyLogin()
         {
             await using var backend = await BackendHost.Start();
             var state = new DeviceState();
             var requester = new ApiRequester(() => { });
-            await new YolkRequests(state.GetYolkClient(), requester).EmailLogin("single@egg.test", "egg123");
 
             var update = await new FarmRequests(state.EggFarmClient, requester).GetLatestAppUpdate();
 

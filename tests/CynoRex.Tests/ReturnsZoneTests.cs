@@ -69,8 +69,13 @@ namespace CynoRex.Tests
             session.Do("back");
             session.Row("Recycle Transit");
             session.Row("Mirpur Warehouse");
+            Assert.Contains("Miniket Rice 5kg", session.Screen);
+            Assert.DoesNotContain("Potato Chips 50g", session.Screen);
+            session.Row("Miniket Rice 5kg");
+            session.Tap("Report");
             Assert.Contains("No items here.", session.Screen);
             Assert.Contains("button \"Refresh Page\"", session.Screen);
+            Assert.Equal(2, Things(session, 105).Count(t => t.State == ThingState.InRecycleTransit));
         }
 
         [Fact]

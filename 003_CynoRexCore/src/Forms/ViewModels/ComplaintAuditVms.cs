@@ -140,7 +140,7 @@ namespace CynoRex.Core.Forms.ViewModels
         public bool IsItemShortDatedComplaint => Type == ComplaintType.ShortDatedProduct;
 
         public string LogCommandText =>
-            IsItemMissingComplaint ? "Log Missing Quantity"
+            IsItemMissingComplaint ? "Log Observed Quantity"
             : IsMrpIssueComplaint ? "Log MRP Issue Quantity"
             : IsItemDamagedOrItemReturnOrBadQualityComplaint ? "Log Damaged Quantity"
             : IsItemExpiredComplaint ? "Log Expired Quantity"
