@@ -30,11 +30,12 @@ public static partial class Backend
 
     private static void Unlock(Store store, int userId, int? productVariantId, ThingState? state)
     {
-        foreach (var thing in store.Things.Where(t => t.LockedByUserId == userId && t.ProductVariantId == productVariantId &&
-                                                      (state == null || t.State.HasAnyOverlap(state.Value))))
+        // Things and cartons alike: those the user holds of the product, in the state if one is named.
+        bool Held(int? lockedBy, int variant, ThingState itemState) =>
+            lockedBy == userId && variant == productVariantId && (state == null || itemState.HasAnyOverlap(state.Value));
+        foreach (var thing in store.Things.Where(t => Held(t.LockedByUserId, t.ProductVariantId, t.State)))
             thing.LockedByUserId = null;
-        foreach (var carton in store.Cartons.Where(c => c.LockedByUserId == userId && c.ProductVariantId == productVariantId &&
-                                                        (state == null || c.State.HasAnyOverlap(state.Value))))
+        foreach (var carton in store.Cartons.Where(c => Held(c.LockedByUserId, c.ProductVariantId, c.State)))
             carton.LockedByUserId = null;
     }
 
