@@ -91,9 +91,9 @@ namespace CynoRex.Droid
                 }
                 else
                 {
-                    //Permission Denied :(
+                    //Permission Denied :( It is asked again when the app next starts (OnStart), not at
+                    //once, so a refusal cannot loop.
                     Acr.UserDialogs.UserDialogs.Instance.Toast("Accept Storage Permission To Enable App Updates");
-                    await GetFilePermissionAndCheckForAppUpdate();
                 }
             }
         }
@@ -166,6 +166,7 @@ namespace CynoRex.Droid
                 {
                     if (!File.Exists(DownloadFilePath))
                     {
+                        dialog?.Hide();
                         Acr.UserDialogs.UserDialogs.Instance.Toast("Download Failed!");
                         return;
                     }
@@ -189,6 +190,7 @@ namespace CynoRex.Droid
                 }
                 catch (Exception ex)
                 {
+                    dialog?.Hide();
                     Acr.UserDialogs.UserDialogs.Instance.Toast(ex.Message);
                 }
             }

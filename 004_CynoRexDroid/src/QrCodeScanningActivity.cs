@@ -149,7 +149,8 @@ namespace CynoRex.Droid
         {
             MenuInflater?.Inflate(Resource.Menu.barcode_backup_action, menu);
             menu.GetItem(0)?.SetTitle(DependencyService.Get<IQrCodeScanner>().GetBackupActionString());
-            return base.OnPrepareOptionsMenu(menu);
+            // A tile that set no backup action (Receive/Sort Packages) gets no menu.
+            return DependencyService.Get<IQrCodeScanner>().GetBackupAction() != null && base.OnPrepareOptionsMenu(menu);
         }
 
         public override bool OnOptionsItemSelected(IMenuItem item)
@@ -168,9 +169,13 @@ namespace CynoRex.Droid
         protected override void OnDestroy()
         {
             _cameraView.Dispose();
+            _toneGenerator.Release();
             _barcodeDetector.Dispose();
             lock (_isScanningLock)
             {
+                // Release stops the camera and frees it and the detector; Dispose only drops the
+                // managed wrapper.
+                _cameraSource.Release();
                 _cameraSource.Dispose();
             }
             

@@ -50,6 +50,22 @@ namespace CynoRex.Tests
         }
 
         [Fact]
+        public void Audit_APerishableItemWithNothingLeftAvailable_CannotBeSentToVendorReplacement()
+        {
+            using var session = AppSession.At("Tejgaon Warehouse");
+            session.Row("Audit");
+            session.Do($"type {session.Number("search")} milk");
+            session.Do($"tap {session.Number("search")}");
+            session.Row("Fresh Milk 1L");
+            session.Tap("Log Damaged");
+            session.Do($"pick {session.Number("picker")} 1");
+            session.Tap("Report");
+
+            Assert.Contains("button \"Mark For Recall\" (disabled)", session.Screen);
+            Assert.Contains("button \"Sent to Vendor Replacement\" (disabled)", session.Screen);
+        }
+
+        [Fact]
         public void AuditTasks_AMatchingCountCompletesTheProduct_ADifferingOneGoesThroughTheDiscrepancyPage()
         {
             using var session = AppSession.At("Tejgaon Warehouse");

@@ -30,6 +30,20 @@ namespace CynoRex.Tests
         }
 
         [Fact]
+        public void ReceiveSort_OffersNoManualEntry_EvenAfterScanPackageSetItsOwn()
+        {
+            using var session = AppSession.At("Tejgaon Warehouse");
+            session.Row("Scan Package");
+            Assert.Contains("manual (Manual Entry)", session.Screen);
+            session.Do("back");
+
+            session.Row("Receive/Sort Packages");
+
+            Assert.Contains("[QR scanner]", session.Screen);
+            Assert.DoesNotContain("manual", session.Screen);
+        }
+
+        [Fact]
         public void ScanPackage_AtTheSortingHub_ShowsTheActionToPerform_AlsoByManualEntry()
         {
             using var session = AppSession.At("Sorting Hub Dhaka");

@@ -112,6 +112,20 @@ namespace CynoRex.Tests
         }
 
         [Fact]
+        public void FrozenPerishableShelving_WithNoFreezerShelf_SaysSoAndMovesNothing()
+        {
+            using var session = AppSession.At("Tejgaon Warehouse");
+            session.Backend.Store.Shelves.RemoveAll(s => s.WarehouseId == 1 && s.StoreLocationType == Egg.Shared.Domain.Fulfillment.StoreLocationType.Freezer);
+            session.Row("Frozen Perishable Shelving");
+            session.Row("Frozen Paratha 20pcs");
+            session.Tap("Report");
+
+            Assert.Contains("<<alert>> No Shelf Selected: You must pick a destination shelf", session.Screen);
+            Assert.DoesNotContain("(loading:", session.Screen);
+            Assert.All(Things(session, 103, 1).Where(t => t.ShipmentId == null), t => Assert.Equal(ThingState.InFrozenConsolidationZone, t.State));
+        }
+
+        [Fact]
         public void LeftoverZones_ActOnARowsThings()
         {
             using var session = AppSession.At("Tejgaon Warehouse");

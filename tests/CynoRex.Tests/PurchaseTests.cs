@@ -48,6 +48,35 @@ namespace CynoRex.Tests
         }
 
         [Fact]
+        public void MarketPurchase_APullOnACategoryShowsItsTasksAnew()
+        {
+            using var session = AppSession.At("Tejgaon Warehouse");
+            session.Row("Market Purchase");
+            session.Row("Need To Purchase");
+            foreach (var thing in session.Backend.Store.Things.Where(t => t.ProductVariantId == 102 && t.State == ThingState.NeedToPurchase))
+                thing.Removed = true;
+            session.Do($"pull {session.Number("list")}");
+
+            Assert.DoesNotContain("Soybean Oil 1L", session.Screen);
+            Assert.Contains("Fresh Milk 1L", session.Screen);
+            Assert.DoesNotContain("(refreshing)", session.Screen);
+        }
+
+        [Fact]
+        public void MergePurchase_APullShowsTheShipmentsAnew()
+        {
+            using var session = AppSession.At("Tejgaon Warehouse");
+            session.Row("Merge Purchase");
+            Assert.Contains("#5005", session.Screen);
+            foreach (var thing in session.Backend.Store.Things.Where(t => t.ShipmentId == 5005))
+                thing.Removed = true;
+            session.Do($"pull {session.Number("list")}");
+
+            Assert.DoesNotContain("#5005", session.Screen);
+            Assert.DoesNotContain("(refreshing)", session.Screen);
+        }
+
+        [Fact]
         public void MergePurchase_MergesAShipmentsPurchases_AndTheResidueCountMatchesTheServer()
         {
             using var session = AppSession.At("Tejgaon Warehouse");

@@ -89,6 +89,27 @@ namespace CynoRex.Tests
         }
 
         [Fact]
+        public void WarehouseList_HoldsAWarehouseGrantedOnlyFrozenShelfTransfer_AndEachAreasOwnSortingHub()
+        {
+            using var session = new AppSession();
+            session.Backend.Store.Users.Single(u => u.Email == "multi@egg.test").Permissions[2] = new() { "FrozenPerishableShelfTransfer" };
+            session.Backend.Store.MetropolitanAreas.Add(new() { Id = 4, Name = "Khulna" });
+            session.Backend.Store.MetropolitanAreas.Add(new() { Id = 8, Name = "Mymensingh" });
+            session.LogIn("multi@egg.test");
+            session.Row("Dhaka");
+            Assert.Contains("Mirpur Warehouse", session.Screen);
+
+            session.Do("back");
+            session.Row("Khulna");
+            session.Row("Sorting Hub Khulna");
+            Assert.Equal(204, session.App.State.Warehouse.Id);
+            session.Tool("Metropolitan Area");
+            session.Row("Mymensingh");
+            session.Row("Sorting Hub Mymensingh");
+            Assert.Equal(208, session.App.State.Warehouse.Id);
+        }
+
+        [Fact]
         public void Toolbar_SwitchesAreaAndLogsOutOnTheServer()
         {
             using var session = new AppSession();

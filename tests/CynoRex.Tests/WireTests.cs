@@ -29,6 +29,7 @@ namespace CynoRex.Tests
             Assert.Equal("{\"At\":\"2024-05-01T10:30:00.0000000+06:00\",\"Price\":-12.5,\"Signature\":\"ZWdn\"," +
                          "\"ValidFor\":\"01:30:00\",\"Id\":\"0f8fad5b-d9cb-469f-a165-70867728950e\"}", json);
             Assert.Equal(change, json.FromJson<PriceChange>());
+            Assert.Equal(json, change.ToString());
         }
 
         [Fact]

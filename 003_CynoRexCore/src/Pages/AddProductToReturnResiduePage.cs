@@ -48,13 +48,13 @@ namespace CynoRex.Core.Pages
                         .SetDuration(new TimeSpan(0, 0, 0, 1)));
                     await App.Current.PopPage();
                 }
-                catch (Egg.Wire.ErrorCode.ErrorCodeException e)
+                catch (Exception e)
                 {
                     await UserDialogs.Instance.AlertAsync(e.Message.ExtractErrorMessage(), "Error");
                 }
 
-                // Reached after both success and an ErrorCodeException, so the loading indicator
-                // is hidden in either case.
+                // Reached after both success and any error, so the loading indicator is hidden in
+                // either case.
                 UserDialogs.Instance.HideLoading();
             };
 

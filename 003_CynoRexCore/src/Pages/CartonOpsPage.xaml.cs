@@ -64,13 +64,15 @@ namespace CynoRex.Core.Pages {
         protected override async void OnAppearing() {
             base.OnAppearing();
             await this.UnlockSelectedProduct();
-            await this.Vm.Reset();
+            // The parameterless constructor gives no view model, so there is nothing to load.
+            if (this.Vm != null)
+                await this.Vm.Reset();
         }
 
         protected override void OnDisappearing() {
             base.OnDisappearing();
             // Reset in OnAppearing reloads what this clears.
-            this.Vm.Clear();
+            this.Vm?.Clear();
         }
 
         protected async void OnGoForward(object source, EventArgs e) {

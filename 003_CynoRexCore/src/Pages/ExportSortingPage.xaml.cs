@@ -67,6 +67,7 @@ namespace CynoRex.Core.Pages
 					if (result == "completed")
 					{
 						UserDialogs.Instance.Toast("Reported", TimeSpan.FromSeconds(1));
+						UserDialogs.Instance.HideLoading();
 						await App.Current.PopPage();
 						return;
 					}
@@ -83,6 +84,7 @@ namespace CynoRex.Core.Pages
 							if (status == "succeeded")
 							{
 								UserDialogs.Instance.Toast("Reported", TimeSpan.FromSeconds(1));
+								UserDialogs.Instance.HideLoading();
 								await App.Current.PopPage();
 								return;
 							}
@@ -91,6 +93,7 @@ namespace CynoRex.Core.Pages
 							if (status == "completed")
 							{
 								UserDialogs.Instance.Toast("Error Reporting Export Sorting For Large Number Of Items. Contact Tech", TimeSpan.FromSeconds(1));
+								UserDialogs.Instance.HideLoading();
 								await App.Current.PopPage();
 								return;
 							}
@@ -99,10 +102,12 @@ namespace CynoRex.Core.Pages
 						}
 
 						UserDialogs.Instance.Toast("Error Reporting Export Sorting For Large Number Of Items. Contact Tech", TimeSpan.FromSeconds(1));
+						UserDialogs.Instance.HideLoading();
 						await App.Current.PopPage();
 						return;
 					}
 					UserDialogs.Instance.Toast("Error Calling Export Sorting Api. Try Again", TimeSpan.FromSeconds(1));
+					UserDialogs.Instance.HideLoading();
 					await App.Current.PopPage();
 					return;
 				}

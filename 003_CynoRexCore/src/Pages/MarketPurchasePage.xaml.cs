@@ -42,11 +42,18 @@ namespace CynoRex.Core.Pages
             this.CurrentPageChanged += (_, __) => App.Current.SelectedTabTitle =
                                                       base.CurrentPage.Title;
             // One shared command means pull-to-refresh on any tab reloads the manager that feeds
-            // all four tabs.
+            // all four tabs, and hands each tab its new list.
             this.AllPage.Vm.RefreshCommand =  // Ensure same command used by all the tabbed view pages
                 this.FrozenPage.Vm.RefreshCommand =
                     this.AmbientPage.Vm.RefreshCommand =
-                        this.PerishablesPage.Vm.RefreshCommand = new Command(async () => await _shipmentsManager.FetchShipmentTasksForMergePurchases());
+                        this.PerishablesPage.Vm.RefreshCommand = new Command(async () =>
+                        {
+                            await _shipmentsManager.FetchShipmentTasksForMergePurchases();
+                            this.AllPage.Vm.GroupedShipmentTasks = ShipmentTaskDtoWithTimer.Create(_shipmentsManager.AllGroupedShipments);
+                            this.FrozenPage.Vm.GroupedShipmentTasks = ShipmentTaskDtoWithTimer.Create(_shipmentsManager.FreezerGroupedShipments);
+                            this.AmbientPage.Vm.GroupedShipmentTasks = ShipmentTaskDtoWithTimer.Create(_shipmentsManager.AmbientGroupedShipments);
+                            this.PerishablesPage.Vm.GroupedShipmentTasks = ShipmentTaskDtoWithTimer.Create(_shipmentsManager.PerishableGroupedShipments);
+                        });
         }
 
         /// <summary>

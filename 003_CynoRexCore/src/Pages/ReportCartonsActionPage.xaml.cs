@@ -55,14 +55,14 @@ namespace CynoRex.Core.Pages
                     return;
                 }
 
-                // A failed parse leaves 0, which the range check rejects. With a null carton list
-                // the upper comparison is false, so only the lower bound applies.
+                // A failed parse leaves 0, which the range check rejects. A null carton list counts
+                // as no cartons, so every number is rejected.
                 int.TryParse(NumberEntry.Text, out var numberOfCartonsToReport);
                 if (numberOfCartonsToReport < 1 ||
-                    numberOfCartonsToReport > _homogeneousCartons.Cartons?.Count)
+                    numberOfCartonsToReport > (_homogeneousCartons.Cartons?.Count ?? 0))
                 {
                     await UserDialogs.Instance.AlertAsync(
-                        $"Enter a number between 1 and {_homogeneousCartons.Cartons?.Count}.",
+                        $"Enter a number between 1 and {_homogeneousCartons.Cartons?.Count ?? 0}.",
                         "Invalid Number Entered");
                     ReportButton.IsEnabled = true;
                     return;

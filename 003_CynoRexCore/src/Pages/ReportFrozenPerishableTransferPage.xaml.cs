@@ -89,6 +89,14 @@ namespace CynoRex.Core.Pages
                     ReportButton.IsEnabled = true;
                     return;
                 }
+
+                // With no destination shelves the picker has no selection (index -1).
+                if (ShelfPicker.SelectedIndex < 0)
+                {
+                    await UserDialogs.Instance.AlertAsync("You must pick a destination shelf", "No Shelf Selected");
+                    ReportButton.IsEnabled = true;
+                    return;
+                }
   
                 var things = _homogeneousThings.Things.Take(numberOfThings).ToList();
 
@@ -97,9 +105,7 @@ namespace CynoRex.Core.Pages
                 try
                 {
                     // SelectedIndex indexes _destinationShelves because the picker items are added
-                    // in that same Name order. With no shelves SetupEntryFields leaves it at -1,
-                    // and the list indexer then throws, which the ErrorCodeException handler does
-                    // not catch.
+                    // in that same Name order; -1 (no shelves) was turned away above.
                     var selectedShelf = _destinationShelves[ShelfPicker.SelectedIndex];
 
                     // Move Things to Warehouse

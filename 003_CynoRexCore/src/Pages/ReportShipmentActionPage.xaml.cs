@@ -46,6 +46,7 @@ namespace CynoRex.Core.Pages
                     );
 
                     UserDialogs.Instance.Toast("Reported", TimeSpan.FromSeconds(1));
+                    UserDialogs.Instance.HideLoading();
                     await App.Current.PopPage();
                     return;
                 }

@@ -90,6 +90,11 @@ namespace CynoRex.Core.Pages {
           ReportButton.IsEnabled = true;
           return;
         }
+        if (IsSelectedActionCrossDockedByStaff && SelectedWarehouseId == null) {
+          await UserDialogs.Instance.AlertAsync("You must pick a receiving warehouse", "No Warehouse Selected");
+          ReportButton.IsEnabled = true;
+          return;
+        }
         object[] actionArgs;
         try {
           // A resolver may throw OperationCanceledException to mean the user backed out; nothing
@@ -105,8 +110,12 @@ namespace CynoRex.Core.Pages {
           // resolved arg; from the seventh field on, every field must parse as an int thing id.
           var args = _homogeneousThings.ActionArgOptions.GetOrDefault(ThingAction.ShelvedByStaff)?.FirstOrDefault(s => s.Split('|')[0] == (string)actionArgs[0]);
           var thingIds = args?.Split('|').Skip(6).Select(int.Parse).ToList();
-          // If no option matched, thingIds is null and this throws inside the lambda, before any
-          // request is sent.
+          // If no option matched there are no things to take, and nothing is sent.
+          if (thingIds == null) {
+            await UserDialogs.Instance.AlertAsync($"No things found at {actionArgs[0]}.", "Nothing To Report");
+            ReportButton.IsEnabled = true;
+            return;
+          }
           things = _homogeneousThings.Things.Where(t => thingIds.Contains(t.ThingId)).Take(numOfThings).ToList();
         } else {
           things = _homogeneousThings.Things.Take(numOfThings).ToList();
@@ -166,7 +175,7 @@ namespace CynoRex.Core.Pages {
               SetupEntryFields();
             }
           }
-        } catch (ErrorCodeException ece) {
+        } catch (Exception ece) {
           await UserDialogs.Instance.AlertAsync(ece.Message.ExtractErrorMessage(), "Error");
         }
         UserDialogs.Instance.HideLoading();
@@ -240,7 +249,8 @@ namespace CynoRex.Core.Pages {
     }
 
     /// <summary>
-    /// async void, so an exception from the shelf or warehouse fetch is not caught here.
+    /// A shelf or warehouse fetch that gives nothing leaves its picker empty, so the next change of
+    /// action fetches again.
     /// </summary>
     private async void ActionPicker_OnSelectedItemChanged(object sender, EventArgs e) {
       if (ActionPicker.SelectedIndex < 0) {
@@ -259,7 +269,8 @@ namespace CynoRex.Core.Pages {
 
       // Shelves are fetched only once per page instance; after that the picker keeps its items.
       if (MarketPurchaseShelfPicker.IsVisible && !MarketPurchaseShelfPicker.Items.Any()) {
-        _marketPurchaseShelves = (await _farmRequests.GetAllActiveMarketPurchaseShelves(_warehouse.Id)).ToList();
+        _marketPurchaseShelves = (await _farmRequests.GetAllActiveMarketPurchaseShelves(_warehouse.Id))?.ToList();
+        if (_marketPurchaseShelves == null) return;
         var shelfNames = _marketPurchaseShelves.Select(mps => mps.Name).ToList();
         shelfNames.Insert(0, "-- Choose Shelf --");
         // Falls back to index 0, the placeholder, when nothing is remembered or the two minutes
@@ -277,6 +288,7 @@ namespace CynoRex.Core.Pages {
 
       if (WarehousePicker.IsVisible && !WarehousePicker.Items.Any()) {
         var allWarehouses = await _farmRequests.GetAllActiveNonPerishableSourcingWarehouses();
+        if (allWarehouses == null) return;
         // The current warehouse is left out, since the receiving warehouse must differ from the
         // one cross-docking.
         _nonPerishableSourcingWarehouses = allWarehouses.Where(wh => wh.Id != App.Current.State.Warehouse.Id).ToList();
@@ -286,10 +298,9 @@ namespace CynoRex.Core.Pages {
     }
 
     /// <summary>
-    /// A picker index of -1 is below any count, so it passes this check and then throws on the
-    /// indexer.
+    /// Null when the picker has no selection (index -1) or no warehouses.
     /// </summary>
-    private int? SelectedWarehouseId => _nonPerishableSourcingWarehouses?.Count > WarehousePicker.SelectedIndex 
+    private int? SelectedWarehouseId => WarehousePicker.SelectedIndex >= 0 && _nonPerishableSourcingWarehouses?.Count > WarehousePicker.SelectedIndex 
       ? _nonPerishableSourcingWarehouses[WarehousePicker.SelectedIndex].Id 
       : (int?)null;
 

@@ -127,6 +127,7 @@ namespace CynoRex.Core.Pages
                 // left.
                 if (selectedAction == ThingAction.SentToDispatchWarehouseByStaff)
                 {
+                    UserDialogs.Instance.HideLoading();
                     await App.Current.PopPage();
                     return;
                 }

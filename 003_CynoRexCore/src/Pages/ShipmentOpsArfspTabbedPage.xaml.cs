@@ -114,6 +114,16 @@ namespace CynoRex.Core.Pages
             AllPage.Vm.IsLoading = RackPage.Vm.IsLoading = FreezerPage.Vm.IsLoading = PerishablesPage.Vm.IsLoading = false;            
         }
 
+        /// <summary>
+        /// Every tab's countdowns stop while the page is hidden; OnAppearing starts them again on
+        /// the lists it fetches.
+        /// </summary>
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            StopAllTimers();
+        }
+
         private void StopAllTimers()
         {
             // Timers only run for the fifteen-minute list, so there is nothing to stop otherwise.

@@ -110,6 +110,7 @@ namespace CynoRex.Core.Pages
                         Vm.RefreshCommand = new Command(async () =>
                         {
                             await App.Current.ShipmentOpsManager.FetchAllTypesOfShipments();
+                            Vm.GroupedShipmentTasks = ShipmentTaskDtoWithTimer.Create(App.Current.ShipmentOpsManager.AllGroupedShipments);
                         });
                         break;
                     case WarehouseOpsType.MergePurchase:
@@ -119,6 +120,7 @@ namespace CynoRex.Core.Pages
                         Vm.RefreshCommand = new Command(async () =>
                         {
                             await App.Current.ShipmentOpsManager.FetchShipmentTasksForMergePurchases();
+                            Vm.GroupedShipmentTasks = ShipmentTaskDtoWithTimer.Create(App.Current.ShipmentOpsManager.AllGroupedShipments);
                         });
                         break;
                     case WarehouseOpsType.IntraDispatchPicking:
@@ -128,6 +130,7 @@ namespace CynoRex.Core.Pages
                         Vm.RefreshCommand = new Command(async () =>
                         {
                             await App.Current.ShipmentOpsManager.FetchShipmentTasksForIntraDispatchPicking();
+                            Vm.GroupedShipmentTasks = ShipmentTaskDtoWithTimer.Create(App.Current.ShipmentOpsManager.AllGroupedShipments);
                         });
                         break;
                     case WarehouseOpsType.IntraDispatchMerging:
@@ -137,6 +140,7 @@ namespace CynoRex.Core.Pages
                         Vm.RefreshCommand = new Command(async () =>
                         {
                             await App.Current.ShipmentOpsManager.FetchShipmentTasksForIntraDispatchMerging();
+                            Vm.GroupedShipmentTasks = ShipmentTaskDtoWithTimer.Create(App.Current.ShipmentOpsManager.AllGroupedShipments);
                         });
                         break;
                     case WarehouseOpsType.Returns:
@@ -169,6 +173,7 @@ namespace CynoRex.Core.Pages
                         Vm.RefreshCommand = new Command(async () =>
                         {
                             await App.Current.ShipmentOpsManager.FetchShipmentTasksForReturns();
+                            Vm.GroupedShipmentTasks = ShipmentTaskDtoWithTimer.Create(App.Current.ShipmentOpsManager.AllGroupedShipments);
                         });
                         break;
                     case WarehouseOpsType.OpsFor15MinDeliveries:

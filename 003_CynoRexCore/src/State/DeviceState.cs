@@ -61,7 +61,7 @@ namespace CynoRex.Core.State
         {WarehouseOpsAppReadAccess, WarehouseOpsAppWriteAccess,
         ViewOpsConsolePermission, OrderPickingPermission, StockAuditPermission, MergePurchasesPermission,
             ImportShelvingPermission, StockSortPermission,
-        StockShelvePermission, ReshelveReturnsPermission, MarketPurchasePermission, AuditFlaggedShelvesPermission,
+        StockShelvePermission, FrozenPerishableShelfTransferPermission, ReshelveReturnsPermission, MarketPurchasePermission, AuditFlaggedShelvesPermission,
             ReceiveRecallItemsPermission, ReceiveRecycleItemsPermission,
         ProcessRecycleItemsPermission, ProcessReturnItemsPermission, AccessSortingHub, ReceiveAndSortPackages,
             PerformStockRebalance, CartonPickingPermission, ManageUnpackedLeftoversPermission,

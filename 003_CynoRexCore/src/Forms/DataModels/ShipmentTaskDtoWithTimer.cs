@@ -164,8 +164,9 @@ namespace CynoRex.Core.Forms.DataModels
                 : DeliverySlot.StartTime.AddMinutes(4);
 
             var timeDifference = deliveryTime - DateTimeOffset.Now;
-            // Duration keeps the seconds positive once overdue, so 90 seconds late shows "-1:30".
-            TimerDisplayText = $"{(int)timeDifference.TotalMinutes}:{timeDifference.Duration().Seconds.ToString("D2")}";
+            // Overdue time takes a minus sign and is shown by its duration, so 90 seconds late shows
+            // "-1:30" and 30 seconds late "-0:30".
+            TimerDisplayText = $"{(timeDifference < TimeSpan.Zero ? "-" : "")}{(int)timeDifference.Duration().TotalMinutes}:{timeDifference.Duration().Seconds.ToString("D2")}";
         }
 
         void OnInterval(object source, ElapsedEventArgs e)

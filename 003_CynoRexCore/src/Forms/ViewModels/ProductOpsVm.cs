@@ -103,8 +103,15 @@ namespace CynoRex.Core.Forms.ViewModels
         protected override void ShowPage(List<ProductTaskDto> items) =>
             FilteredProductTasks = items.ObservableCollectionFromGroupBy(t => t.ProductVariant.StoreLocationType.ToString().ToSpaceDelimitedString());
 
+        /// <summary>
+        /// A list handed in ends a pull to refresh.
+        /// </summary>
         [UsedImplicitly]
-        private void OnProductTasksChanged() => SetItems(ProductTasks);
+        private void OnProductTasksChanged()
+        {
+            SetItems(ProductTasks);
+            IsRefreshing = false;
+        }
 
         [UsedImplicitly]
         private async void OnSelectedItemChanged()

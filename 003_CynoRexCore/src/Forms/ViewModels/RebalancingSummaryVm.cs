@@ -48,7 +48,8 @@ namespace CynoRex.Core.Forms.ViewModels
 
             IsLoading = true;
             IEnumerable<StoreLocationAndTasksCount> productSummary = await _farmRequests.GetRebalancingTasksStoreLocationAndItemCount(_warehouse);
-            TasksSummary = new ObservableCollection<StoreLocationAndTasksCount>(productSummary);
+            // A request that gave nothing shows as an empty summary.
+            TasksSummary = new ObservableCollection<StoreLocationAndTasksCount>(productSummary ?? Enumerable.Empty<StoreLocationAndTasksCount>());
             IsLoading = false;
 
             // Empty means every location has zero tasks. No locations at all also sums to zero.

@@ -105,17 +105,18 @@ namespace CynoRex.Core.Forms.ViewModels
         else if (PerformActionStartingWith("SortReturnToHub")) await _transportRequests.SortToReturnHub(TrackingReference, _warehouse, SelectedAction.ActionName.Split(' ')[1]);
         else if (PerformActionStartingWith("MarkRescheduledAsReady")) await _transportRequests.MarkRescheduledAsReady(TrackingReference, _warehouse);
         else if (PerformActionStartingWith("MarkMissing")) await _transportRequests.MarkMissing(TrackingReference, _warehouse);
+        else throw new NotSupportedException($"{SelectedAction.DisplayName} Can't Be Reported Here");
 
         UserDialogs.Instance.Toast("Reported", TimeSpan.FromSeconds(1));
         // The page is popped only after the request succeeds.
         await App.Current.PopPage();
       }
-      catch (ErrorCodeException ex)
+      catch (Exception ex)
       {
         await UserDialogs.Instance.AlertAsync(ex.Message.ExtractErrorMessage(), "Error");
       }
-      // Placed after the catch so the spinner is hidden both on success and after an
-      // ErrorCodeException alert.
+      // Placed after the catch so the spinner is hidden both on success and after any error's
+      // alert.
       UserDialogs.Instance.HideLoading();
     }
 

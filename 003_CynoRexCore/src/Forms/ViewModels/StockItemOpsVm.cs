@@ -148,6 +148,7 @@ namespace CynoRex.Core.Forms.ViewModels
             LogDamaged.ChangeCanExecute();
             FoundSomeShit.ChangeCanExecute();
             MarkedForRecall.ChangeCanExecute();
+            SentToVendorReplacement.ChangeCanExecute();
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

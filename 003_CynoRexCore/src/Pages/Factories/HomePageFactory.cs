@@ -451,7 +451,9 @@ namespace CynoRex.Core.Pages.Factories
                     // The flag is cleared here because this flow opens a plain pushed page, not
                     // the non-tabbed mode that Returns and 15 Min Ops switch on.
                     _currentApp.IsNonTabbedPage = false;
-                    // This tile sets only a success action before starting the scanner.
+                    // This tile offers no manual entry, so a backup action left by another tile is
+                    // cleared before the success action is set and the scanner started.
+                    _currentApp.QrCodeScanner.SetBackupAction(null, null);
                     _currentApp.QrCodeScanner.SetSuccessfulScanAction(async scannedTrackingRef =>
                     {
                         await _currentApp.NavigateTo(new ScannedPackagePage(Warehouse, scannedTrackingRef));

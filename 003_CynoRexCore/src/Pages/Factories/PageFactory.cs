@@ -195,11 +195,11 @@ namespace CynoRex.Core.Pages.Factories
             {1, new WarehouseDtoForWhOps {Id=201, Name = "Sorting Hub Dhaka", MetropolitanAreaId = 1}},
             {2, new WarehouseDtoForWhOps {Id=202, Name = "Sorting Hub Chattogram",MetropolitanAreaId = 2}},
             {3, new WarehouseDtoForWhOps {Id=203, Name = "Sorting Hub Jashore", MetropolitanAreaId = 3}},
-            {4, new WarehouseDtoForWhOps {Id=203, Name = "Sorting Hub Khulna", MetropolitanAreaId = 4}},
+            {4, new WarehouseDtoForWhOps {Id=204, Name = "Sorting Hub Khulna", MetropolitanAreaId = 4}},
             {5, new WarehouseDtoForWhOps {Id=205, Name = "Sorting Hub Sylhet", MetropolitanAreaId = 5}},
             {6, new WarehouseDtoForWhOps {Id=206, Name = "Sorting Hub Rajshahi", MetropolitanAreaId = 6}},
             {7, new WarehouseDtoForWhOps {Id=207, Name = "Sorting Hub Gazipur", MetropolitanAreaId = 7}},
-            {8, new WarehouseDtoForWhOps {Id=207, Name = "Sorting Hub Mymensingh", MetropolitanAreaId = 8}}
+            {8, new WarehouseDtoForWhOps {Id=208, Name = "Sorting Hub Mymensingh", MetropolitanAreaId = 8}}
         };
 
         public WarehousePageFactory(App currentApp)

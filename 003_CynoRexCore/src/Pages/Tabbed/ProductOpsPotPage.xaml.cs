@@ -70,9 +70,14 @@ namespace CynoRex.Core.Pages.Tabbed
 			var all = AllPage.Vm;
 			var ambient = AmbientPage.Vm;
 			ambient.RefreshCommand = all.RefreshCommand =
-				FrozenPage.Vm.RefreshCommand = PerishablesPage.Vm.RefreshCommand = new Command(async () => await _vm.Reset());
-			// Task lists are reassigned after each reset because the parent view model produces
-			// new collections; tabs assigned earlier would keep showing stale tasks.
+				FrozenPage.Vm.RefreshCommand = PerishablesPage.Vm.RefreshCommand = new Command(async () =>
+				{
+					await _vm.Reset();
+					(all.ProductTasks, ambient.ProductTasks, FrozenPage.Vm.ProductTasks, PerishablesPage.Vm.ProductTasks) =
+						(_vm.AllProductTasks, _vm.AmbientProductTasks, _vm.FrozenProductTasks, _vm.PerishableProductTasks);
+				});
+			// Task lists are reassigned after each reset, here and on a refresh, because the parent
+			// view model produces new collections; tabs assigned earlier would keep showing stale tasks.
 			AllPage.Vm.ProductTasks = _vm.AllProductTasks;
 			AmbientPage.Vm.ProductTasks = _vm.AmbientProductTasks;
 			FrozenPage.Vm.ProductTasks = _vm.FrozenProductTasks;

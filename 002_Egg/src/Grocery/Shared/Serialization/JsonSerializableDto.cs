@@ -8,9 +8,9 @@ namespace Egg.Grocery.Shared.Serialization
     {
         /// <summary>
         /// Logging a DTO prints compact JSON from the shared settings, not the record's default
-        /// member list.
+        /// member list. Sealed, so a derived record keeps it instead of generating its own.
         /// </summary>
-        public override string ToString()
+        public sealed override string ToString()
         {
             return this.ToJson();
         }
