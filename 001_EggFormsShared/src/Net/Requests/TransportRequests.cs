@@ -49,7 +49,7 @@ namespace Egg.Forms.Shared.Net.Requests
         /// <param name="requestingHub">Refers to the warehouse the user is requesting operations for, not the warehouse which is assigning the Transport Task</param>
         public Task<NoContent> DelegateToDelivery(string trackingReference, WarehouseDtoForWhOps requestingHub)
         {
-            return _apiRequester.PostWithLoadingAndRetryDialog<NoContent>(_transportClient, (string) null,
+            return _apiRequester.PostWithLoadingAndRetryDialog<NoContent>(_transportClient, null,
                 new ApiPathBuilder("api/Task/DelegateToDelivery").WithQueryParameter("trackingRef", trackingReference).WithQueryParameter("requestingHub", requestingHub?.GetHubName()).ToString());
         }
 
@@ -57,7 +57,7 @@ namespace Egg.Forms.Shared.Net.Requests
         /// <param name="requestingHub">Refers to the warehouse the user is requesting operations for, not the warehouse which is assigning the Transport Task</param>
         public Task<NoContent> DelegateToReturnDelivery(string trackingReference, WarehouseDtoForWhOps requestingHub)
         {
-            return _apiRequester.PostWithLoadingAndRetryDialog<NoContent>(_transportClient, (string) null,
+            return _apiRequester.PostWithLoadingAndRetryDialog<NoContent>(_transportClient, null,
                 new ApiPathBuilder("api/Task/DelegateToReturnDelivery").WithQueryParameter("trackingRef", trackingReference).WithQueryParameter("requestingHub", requestingHub?.GetHubName()).ToString());
         }
 
@@ -69,7 +69,7 @@ namespace Egg.Forms.Shared.Net.Requests
         {
             // destinationHub is sent exactly as given and is not passed through GetHubName, so the
             // caller must supply it already in the server's hub-name form.
-            return _apiRequester.PostWithLoadingAndRetryDialog<NoContent>(_transportClient, (string) null,
+            return _apiRequester.PostWithLoadingAndRetryDialog<NoContent>(_transportClient, null,
                 new ApiPathBuilder("api/Task/SortToHub").WithQueryParameter("trackingRef", trackingReference).WithQueryParameter("requestingHub", requestingHub?.GetHubName()).WithQueryParameter("destinationHub", destinationHub).ToString());
         }
 
@@ -80,7 +80,7 @@ namespace Egg.Forms.Shared.Net.Requests
         {
             // The server path reads SortReturnToHub, which differs from this method's name; the
             // path must stay as the server defines it.
-            return _apiRequester.PostWithLoadingAndRetryDialog<NoContent>(_transportClient, (string) null,
+            return _apiRequester.PostWithLoadingAndRetryDialog<NoContent>(_transportClient, null,
                 new ApiPathBuilder("api/Task/SortReturnToHub").WithQueryParameter("trackingRef", trackingReference).WithQueryParameter("requestingHub", requestingHub?.GetHubName()).WithQueryParameter("destinationHub", destinationHub).ToString());
         }
 
@@ -88,7 +88,7 @@ namespace Egg.Forms.Shared.Net.Requests
         /// <param name="requestingHub">Refers to the warehouse the user is requesting operations for, not the warehouse which is assigning the Transport Task</param>
         public Task<NoContent> MarkRescheduledAsReady(string trackingReference, WarehouseDtoForWhOps requestingHub)
         {
-            return _apiRequester.PostWithLoadingAndRetryDialog<NoContent>(_transportClient, (string) null,
+            return _apiRequester.PostWithLoadingAndRetryDialog<NoContent>(_transportClient, null,
                 new ApiPathBuilder("api/Task/MarkRescheduledAsReady").WithQueryParameter("trackingRef", trackingReference).WithQueryParameter("requestingHub", requestingHub?.GetHubName()).ToString());
         }
 
@@ -96,7 +96,7 @@ namespace Egg.Forms.Shared.Net.Requests
         /// <param name="requestingHub">Refers to the warehouse the user is requesting operations for, not the warehouse which is assigning the Transport Task</param>
         public Task<NoContent> MarkMissing(string trackingReference, WarehouseDtoForWhOps requestingHub)
         {
-            return _apiRequester.PostWithLoadingAndRetryDialog<NoContent>(_transportClient, (string) null,
+            return _apiRequester.PostWithLoadingAndRetryDialog<NoContent>(_transportClient, null,
                 new ApiPathBuilder("api/Task/MarkMissing").WithQueryParameter("trackingRef", trackingReference).WithQueryParameter("requestingHub", requestingHub?.GetHubName()).ToString());
         }
 
