@@ -27,7 +27,6 @@ namespace Egg.Forms.Shared.Net
             CancellationToken cancellationToken = default(CancellationToken))
         {
             var retry = true;
-            WebException lastCaughtException = null;
             // Loops only while the user picks "Try Again" in a WebException dialog. Every other
             // path returns or throws on its first pass.
             while (retry)
@@ -38,14 +37,14 @@ namespace Egg.Forms.Shared.Net
                     if (loadingMessage != null)
                         UserDialogs.Instance.ShowLoading(loadingMessage);
 
-                    var temp = await httpClient.Api<T>(apiPath, cancellationToken);
+                    var response = await httpClient.Api<T>(apiPath, cancellationToken);
                     {
                         // The indicator is hidden before returning, so a shown loader never
                         // outlives a successful call.
                         if (loadingMessage != null)
                             UserDialogs.Instance.HideLoading();
 
-                        return temp;
+                        return response;
                     }
                 }
                 catch (WebException webException)
@@ -67,7 +66,6 @@ namespace Egg.Forms.Shared.Net
                              webException.Data["statusCode"].Equals(HttpStatusCode.NotFound))
                     {
                         UserDialogs.Instance.HideLoading();
-                        lastCaughtException = webException;
 
                         // A 404 has no useful message, so only the title is shown. Confirming
                         // repeats the same request.
@@ -76,7 +74,6 @@ namespace Egg.Forms.Shared.Net
                     else
                     {
                         UserDialogs.Instance.HideLoading();
-                        lastCaughtException = webException;
                         // Shows the exception message so the user sees why the call failed before
                         // choosing to retry.
                         retry = await UserDialogs.Instance.ConfirmAsync(webException.Message, "Network Error",
@@ -123,23 +120,20 @@ namespace Egg.Forms.Shared.Net
             CancellationToken cancellationToken = default(CancellationToken))
         {
             var retry = true;
-            int numRetries = -1;
-            WebException lastCaughtException = null;
             while (retry)
             {
                 retry = false;
-                ++numRetries;
                 try
                 {
                     if (loadingMessage != null)
                         UserDialogs.Instance.ShowLoading(loadingMessage);
 
-                    var temp = await httpClient.ApiPost<T>(apiPath, cancellationToken);
+                    var response = await httpClient.ApiPost<T>(apiPath, cancellationToken);
                     {
                         if (loadingMessage != null)
                             UserDialogs.Instance.HideLoading();
 
-                        return temp;
+                        return response;
                     }
                 }
                 catch (WebException webException)
@@ -157,13 +151,11 @@ namespace Egg.Forms.Shared.Net
                              webException.Data["statusCode"].Equals(HttpStatusCode.NotFound))
                     {
                         UserDialogs.Instance.HideLoading();
-                        lastCaughtException = webException;
                         retry = await UserDialogs.Instance.ConfirmAsync(null, "Not Found", "Try Again", "Cancel");
                     }
                     else
                     {
                         UserDialogs.Instance.HideLoading();
-                        lastCaughtException =webException;
                         retry = await UserDialogs.Instance.ConfirmAsync(webException.Message, "Network Error",
                             "Try Again", "Cancel");
                     }
@@ -203,23 +195,20 @@ namespace Egg.Forms.Shared.Net
             CancellationToken cancellationToken = default(CancellationToken))
         {
             var retry = true;
-            int numRetries = -1;
-            WebException lastCaughtException = null;
             while (retry)
             {
                 retry = false;
-                ++numRetries;
                 try
                 {
                     if (loadingMessage != null)
                         UserDialogs.Instance.ShowLoading(loadingMessage);
 
-                    var temp = await httpClient.ApiPost<TMessage, TResponse>(apiPath, message, cancellationToken);
+                    var response = await httpClient.ApiPost<TMessage, TResponse>(apiPath, message, cancellationToken);
                     {
                         if (loadingMessage != null)
                             UserDialogs.Instance.HideLoading();
 
-                        return temp;
+                        return response;
                     }
                 }
                 catch (WebException webException)
@@ -237,13 +226,11 @@ namespace Egg.Forms.Shared.Net
                              webException.Data["statusCode"].Equals(HttpStatusCode.NotFound))
                     {
                         UserDialogs.Instance.HideLoading();
-                        lastCaughtException = webException;
                         retry = await UserDialogs.Instance.ConfirmAsync(null, "Not Found", "Try Again", "Cancel");
                     }
                     else
                     {
                         UserDialogs.Instance.HideLoading();
-                        lastCaughtException = webException;
                         retry = await UserDialogs.Instance.ConfirmAsync(webException.Message, "Network Error",
                             "Try Again", "Cancel");
                     }
