@@ -30,11 +30,11 @@ namespace Egg.Forms.Shared.Extensions
         public static string ExtractErrorMessage(this string errorString)
         {
             //If there is an embedded error message, just show that
-            var embeddedErrorExist = errorString.Split(':');
+            var errorStringParts = errorString.Split(':');
             // Keeps only the text between the first and second colon: "Err:NotFound:x" gives "Not
             // Found". With no colon, Skip(1) is empty and the whole string comes back. A null
             // errorString throws at Split.
-            var embeddedError = embeddedErrorExist?.Skip(1)?.Take(1)?.SingleOrDefault();
+            var embeddedError = errorStringParts?.Skip(1)?.Take(1)?.SingleOrDefault();
             if (embeddedError != null)
                 return embeddedError.ToSpaceDelimitedString();
 
