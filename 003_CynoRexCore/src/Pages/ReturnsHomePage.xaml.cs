@@ -18,18 +18,18 @@ namespace CynoRex.Core.Pages
     public partial class ReturnsHomePage : ContentPage
     {
         private readonly string _staticOptionText = "Residue";
-        private ReturnsSummaryVm amb;
+        private ReturnsSummaryVm _vm;
         private readonly WarehouseDtoForWhOps _warehouse;
 
         public ReturnsSummaryVm Vm
         {
-            get => amb;
+            get => _vm;
             set
             {
                 // Skips the change notification when the same model is assigned again, so bindings
                 // are not refreshed needlessly.
-                if (Equals(amb,value)) return;
-                amb = value;
+                if (Equals(_vm,value)) return;
+                _vm = value;
                 OnPropertyChanged();
             }
         }

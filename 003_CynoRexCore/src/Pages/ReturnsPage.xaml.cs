@@ -17,14 +17,14 @@ namespace CynoRex.Core.Pages {
             App.Current.ApiRequester);
         private readonly WarehouseDtoForWhOps _warehouse;
 
-        ReturnsVm amw;
+        ReturnsVm _vm;
         public ReturnsVm Vm {
-			get { return amw; }
+			get { return _vm; }
 			set {
 				// Skips the change notification when the same view model is assigned again.
-				if (object.Equals(amw, value))
+				if (object.Equals(_vm, value))
 					return;
-				amw = value;
+				_vm = value;
 				OnPropertyChanged("Vm");
 			}
 		}

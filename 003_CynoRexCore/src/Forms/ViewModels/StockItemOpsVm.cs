@@ -19,16 +19,16 @@ namespace CynoRex.Core.Forms.ViewModels
     /// </summary>
     public class StockItemOpsVm : BaseVm, INotifyPropertyChanged
     {
-        StockDto dui;
+        StockDto _selectedAuditItem;
         public StockDto SelectedAuditItem
         {
-            get => dui;
+            get => _selectedAuditItem;
             set
             {
                 // Setting the same item again raises no notifications.
-                if (Equals(dui, value))
+                if (Equals(_selectedAuditItem, value))
                     return;
-                dui = value;
+                _selectedAuditItem = value;
                 // IsAuditItemPerishable is derived from this item, so bindings to it are told to
                 // re-read as well.
                 OnPropertyChanged(nameof(IsAuditItemPerishable));
@@ -114,9 +114,8 @@ namespace CynoRex.Core.Forms.ViewModels
 
             MarkedForRecall = MarkedForRecall ?? new Command(async () =>
                 {
-                    var reasonicalminimimus = new Pages.Content.StockAuditThingsActionPage(warehouse, SelectedAuditItem, ThingAction.MarkedForRecallByStaff, false, false);
                     await
-                        App.Current.NavigateTo(reasonicalminimimus);
+                        App.Current.NavigateTo(new Pages.Content.StockAuditThingsActionPage(warehouse, SelectedAuditItem, ThingAction.MarkedForRecallByStaff, false, false));
                 },
                 () => SelectedAuditItem.QuantityAvailable != 0);
 
