@@ -41,7 +41,7 @@ namespace CynoRex.Core.Pages
 			ReturnItems.BindingContext = ReturnItems.Vm = _crossDockWarehouseForReturnItemsVm;
 
 			// Keeps the app-wide selected tab title in step with the tab the user is on.
-			CurrentPageChanged += (_, _) => { App.Current.SelectedTabTitle = (string) CurrentPage.Title; };
+			CurrentPageChanged += (_, _) => { App.Current.SelectedTabTitle = CurrentPage.Title; };
 
 			// Only dispatch and receive are valid here; any other action throws while the page is
 			// being built.

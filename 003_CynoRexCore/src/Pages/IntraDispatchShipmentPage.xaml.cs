@@ -37,7 +37,7 @@ namespace CynoRex.Core.Pages
 			// Sets the title once here, because CurrentPageChanged does not fire for the tab shown
 			// at start.
 			App.Current.SelectedTabTitle = CurrentPage.Title;
-			CurrentPageChanged += (_, _) => { App.Current.SelectedTabTitle = (string) CurrentPage.Title; };
+			CurrentPageChanged += (_, _) => { App.Current.SelectedTabTitle = CurrentPage.Title; };
 
 			// All four tabs share one command that fetches every group at once. Refreshing one tab
 			// calls the same fetch as the others.
@@ -65,11 +65,9 @@ namespace CynoRex.Core.Pages
 		{
 			base.OnAppearing();
 
-			var allVm = AllPage.Vm;
-			var frozenVm = FrozenPage.Vm;
 			// All four tabs show loading until the unlock, the fetch and the rebinding have all
 			// finished.
-			allVm.IsLoading = frozenVm.IsLoading = AmbientPage.Vm.IsLoading = PerishablesPage.Vm.IsLoading = true;
+			AllPage.Vm.IsLoading = FrozenPage.Vm.IsLoading = AmbientPage.Vm.IsLoading = PerishablesPage.Vm.IsLoading = true;
 			
 			(App.Current.LockedShipmentId, App.Current.LockedThingsState) = await _farmRequests.UnlockSelectedShipment(
 				App.Current.LockedShipmentId, App.Current.LockedThingsState, _warehouse);
@@ -103,9 +101,7 @@ namespace CynoRex.Core.Pages
 			AmbientPage.Vm.InitalizeShipmentGroupFilter();
 			PerishablesPage.Vm.InitalizeShipmentGroupFilter();
 
-			var allVmAfterLoad = AllPage.Vm;
-			var frozenVmAfterLoad = FrozenPage.Vm;
-			allVmAfterLoad.IsLoading = frozenVmAfterLoad.IsLoading = AmbientPage.Vm.IsLoading = PerishablesPage.Vm.IsLoading = false;
+			AllPage.Vm.IsLoading = FrozenPage.Vm.IsLoading = AmbientPage.Vm.IsLoading = PerishablesPage.Vm.IsLoading = false;
 		}
 	}
 }

@@ -82,10 +82,7 @@ namespace CynoRex.Core.Pages
             // Hands back the shipment locked on an earlier screen. The lock id and state it
             // returns replace the app-wide values, so a later page starts from what the unlock
             // reported rather than the stale lock.
-            var (shipmentId, thingState) = await _farmRequests.UnlockSelectedShipment(App.Current.LockedShipmentId, App.Current.LockedThingsState, this._warehouse);
-            var app = App.Current;
-            app.LockedShipmentId = shipmentId;
-            app.LockedThingsState = thingState;
+            (App.Current.LockedShipmentId, App.Current.LockedThingsState) = await _farmRequests.UnlockSelectedShipment(App.Current.LockedShipmentId, App.Current.LockedThingsState, this._warehouse);
 
             // The tab lists are read from the manager below, so they must be fetched before being
             // assigned; assigning first would show the previous or empty groups.
@@ -95,7 +92,7 @@ namespace CynoRex.Core.Pages
                 ThingState.AvailableInPurchaseShelf,
                 false,
                 whOpsTypeDisplayName: "Fetching Residue Count");
-            ((MenuItem)ToolbarItems[0]).Text = $"Residue ({productTasks.Count})";
+            ToolbarItems[0].Text = $"Residue ({productTasks.Count})";
 
             this.AllPage.Vm.GroupedShipmentTasks =
                 ShipmentTaskDtoWithTimer.Create(_shipmentsManager.AllGroupedShipments);

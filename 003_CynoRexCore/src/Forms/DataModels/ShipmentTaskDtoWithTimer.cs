@@ -83,7 +83,6 @@ namespace CynoRex.Core.Forms.DataModels
             Address = shipmentDto.Address;
             DeliverySlot = shipmentDto.DeliverySlot;
             ShipmentId = shipmentDto.ShipmentId;
-            DeliverySlot = shipmentDto.DeliverySlot;
             IsCorporateOrder = shipmentDto.IsCorporateOrder;
             AssignedToEmployeeName = shipmentDto.AssignedToEmployeeName;
             LocationCounts = shipmentDto.LocationCounts;
@@ -94,10 +93,8 @@ namespace CynoRex.Core.Forms.DataModels
 
             // Colour fields are fixed at construction and do not follow later changes to the
             // source group.
-            var (item1, item2, item3) = ShipmentGroupToColorCode(shipmentDto.ShipmentGroup);
-            ShipmentGroupColorCode = item1;
-            ShipmentGroupColorDescriptor = item2;
-            ShipmentGroupColorLongDescriptor = item3;
+            (ShipmentGroupColorCode, ShipmentGroupColorDescriptor, ShipmentGroupColorLongDescriptor) =
+                ShipmentGroupToColorCode(shipmentDto.ShipmentGroup);
 
             // Only 15-minute deliveries get a timer. For every other task _timer stays null, and
             // StartTimer and StopTimer do nothing.
@@ -130,7 +127,7 @@ namespace CynoRex.Core.Forms.DataModels
         public static (string, string, string) ShipmentGroupToColorCode(int? shipmentGroup)
         {
             // Group numbers above 255 wrap when cast to byte, for example 256 becomes 0.
-            var groupColor = (ShipmentGroupColor)((byte?)shipmentGroup ?? (byte?)null);
+            var groupColor = (ShipmentGroupColor)(byte?)shipmentGroup;
             if (groupColor == null)
                 return ("#EEEEEE", "", "No Group");
 

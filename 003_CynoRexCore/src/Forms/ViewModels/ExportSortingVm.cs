@@ -48,7 +48,6 @@ namespace CynoRex.Core.Forms.ViewModels
         /// </summary>
         public async Task SetupWarehouseDistribution()
         {
-            var app = App.Current;
             var result = await _farmRequests
                 .LockAndGetThingsAndDistributionInStateForExportProductAtWarehouse(
                     ThingState.HeldInUnboxingZoneForExport | ThingState.ReservedInUnboxingZoneForExport,
@@ -58,7 +57,7 @@ namespace CynoRex.Core.Forms.ViewModels
 
             // The lock result is stored before the null check, so the app records it even when
             // nothing is returned to distribute.
-            app.LockedProductVariantId = result.lockedProductVariantId;
+            App.Current.LockedProductVariantId = result.lockedProductVariantId;
 
             // A null distribution means there is nothing to sort. The page is popped and the
             // groups and count stay unset.

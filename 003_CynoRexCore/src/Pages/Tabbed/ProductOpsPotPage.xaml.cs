@@ -64,16 +64,13 @@ namespace CynoRex.Core.Pages.Tabbed
 		protected override async void OnAppearing()
 		{
 			base.OnAppearing();
-			var currentApp = App.Current;
-			(currentApp.LockedProductVariantId, currentApp.LockedThingsState) = await _farmRequests.UnlockSelectedProduct(App.Current.LockedProductVariantId, App.Current.LockedThingsState, _warehouse);
+			(App.Current.LockedProductVariantId, App.Current.LockedThingsState) = await _farmRequests.UnlockSelectedProduct(App.Current.LockedProductVariantId, App.Current.LockedThingsState, _warehouse);
 			await _vm.Reset();
-			var all = AllPage.Vm;
-			var ambient = AmbientPage.Vm;
-			ambient.RefreshCommand = all.RefreshCommand =
+			AmbientPage.Vm.RefreshCommand = AllPage.Vm.RefreshCommand =
 				FrozenPage.Vm.RefreshCommand = PerishablesPage.Vm.RefreshCommand = new Command(async () =>
 				{
 					await _vm.Reset();
-					(all.ProductTasks, ambient.ProductTasks, FrozenPage.Vm.ProductTasks, PerishablesPage.Vm.ProductTasks) =
+					(AllPage.Vm.ProductTasks, AmbientPage.Vm.ProductTasks, FrozenPage.Vm.ProductTasks, PerishablesPage.Vm.ProductTasks) =
 						(_vm.AllProductTasks, _vm.AmbientProductTasks, _vm.FrozenProductTasks, _vm.PerishableProductTasks);
 				});
 			// Task lists are reassigned after each reset, here and on a refresh, because the parent
