@@ -7,6 +7,7 @@ using Egg.Forms.Shared.Pages.Content;
 using Egg.Forms.Shared.ViewModels;
 using CynoRex.Core.Forms.ViewModels;
 using CynoRex.Core.Pages.Tabbed;
+using CynoRex.Core.State;
 using Egg.Shared.Domain.Fulfillment;
 using Egg.Wire.Domain.Fulfillment;
 using Xamarin.Forms;
@@ -84,7 +85,7 @@ namespace CynoRex.Core.Pages.Factories
                 // A user counts as broadly permitted if they hold the permission key 0 or more
                 // than one key. For example, keys {0} or {3, 5} show the region picker, while {3}
                 // alone does not. An empty permission map never shows it.
-                var isSuperUser = _currentApp.State.CurrentUser.Permissions.ContainsKey(0) ||
+                var isSuperUser = _currentApp.State.CurrentUser.Permissions.ContainsKey(DeviceState.GlobalPermissionsKey) ||
                                   _currentApp.State.CurrentUser.Permissions.Keys.Count > 1;
 
                 // The region picker sits between the version and Logout only for broadly permitted

@@ -10,6 +10,7 @@ using Egg.Forms.Shared.State;
 using Egg.Forms.Shared.ViewModels;
 using CynoRex.Core.Pages.Tabbed;
 using CynoRex.Core.Requests;
+using CynoRex.Core.State;
 using Egg.Shared.Domain.Fulfillment;
 using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms;
@@ -46,7 +47,7 @@ namespace CynoRex.Core.Pages.Factories
                             // entry; without it nothing is saved and the user stays on the login
                             // page.
                             if (!_currentApp.State.CurrentUser.Permissions.Any(permGroup =>
-                                permGroup.Value.Contains("WarehouseOpsAppReadAccess")))
+                                permGroup.Value.Contains(DeviceState.WarehouseOpsAppReadAccess)))
                             {
                                 // The loading dialog is hidden on this early exit as well, or it
                                 // would stay on screen over the login page.
@@ -60,8 +61,8 @@ namespace CynoRex.Core.Pages.Factories
                             // set later in this handler or on the selector pages.
                             _currentApp.Preferences.Save(BaseDeviceState.UserKey, _currentApp.State.CurrentUser);
                             _currentApp.Preferences.Save(BaseDeviceState.CookieKey, _currentApp.State.CookieJson);
-                            _currentApp.Preferences.Save("METRO", _currentApp.State.MetropolitanArea);
-                            _currentApp.Preferences.Save("WAREHOUSE", _currentApp.State.Warehouse);
+                            _currentApp.Preferences.Save(DeviceState.MetropolitanAreaKey, _currentApp.State.MetropolitanArea);
+                            _currentApp.Preferences.Save(DeviceState.WarehouseKey, _currentApp.State.Warehouse);
 
                             // Cookie checks run before the client is rebuilt so the rebuilt client
                             // works from the checked cookie state.
@@ -81,8 +82,8 @@ namespace CynoRex.Core.Pages.Factories
                             // Permissions are keyed by warehouse id, and key 0 is treated as the
                             // root entry.
                             bool multiPermissionUser = _currentApp.State.CurrentUser.Permissions.Keys.Count > 1;
-                            bool hasRootPermission = _currentApp.State.CurrentUser.Permissions.Keys.Contains(0);
-                            bool hasPermissionForRoot = _currentApp.State.HasAtLeastOnePermissionForWarehouseId(0);
+                            bool hasRootPermission = _currentApp.State.CurrentUser.Permissions.Keys.Contains(DeviceState.GlobalPermissionsKey);
+                            bool hasPermissionForRoot = _currentApp.State.HasAtLeastOnePermissionForWarehouseId(DeviceState.GlobalPermissionsKey);
                             bool hasPermissionForAnyWhId =
                                 _currentApp.State.CurrentUser.Permissions.Keys.Any(whId =>
                                     _currentApp.State.HasAtLeastOnePermissionForWarehouseId(whId));
@@ -108,8 +109,8 @@ namespace CynoRex.Core.Pages.Factories
                                     (await
                                             FarmRequests.GetAllMetropolitanAreas())
                                         .First(m => m.Id == _currentApp.State.Warehouse.MetropolitanAreaId);
-                                _currentApp.Preferences.Save("METRO", _currentApp.State.MetropolitanArea);
-                                _currentApp.Preferences.Save("WAREHOUSE", _currentApp.State.Warehouse);
+                                _currentApp.Preferences.Save(DeviceState.MetropolitanAreaKey, _currentApp.State.MetropolitanArea);
+                                _currentApp.Preferences.Save(DeviceState.WarehouseKey, _currentApp.State.Warehouse);
                             }
                             else
                             {
@@ -173,7 +174,7 @@ namespace CynoRex.Core.Pages.Factories
         private async Task SelectMetropolitanArea(MetropolitanAreaDtoForWhOps metropolitanArea)
         {
             _currentApp.State.MetropolitanArea = metropolitanArea;
-            _currentApp.Preferences.Save("METRO", metropolitanArea);
+            _currentApp.Preferences.Save(DeviceState.MetropolitanAreaKey, metropolitanArea);
 
             UserDialogs.Instance.Toast($"Switched to {metropolitanArea.Name}",
                 TimeSpan.FromSeconds(1));
@@ -255,7 +256,7 @@ namespace CynoRex.Core.Pages.Factories
         private async Task SelectWarehouse(WarehouseDtoForWhOps warehouse)
         {
             _currentApp.State.Warehouse = warehouse;
-            _currentApp.Preferences.Save("WAREHOUSE", warehouse);
+            _currentApp.Preferences.Save(DeviceState.WarehouseKey, warehouse);
             UserDialogs.Instance.Toast($"Switched to {warehouse.Name}", TimeSpan.FromSeconds(1));
             await _currentApp.NavigateTo(HomePageFactory.HomePage);
         }
