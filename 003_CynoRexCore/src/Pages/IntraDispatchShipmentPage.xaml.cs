@@ -96,10 +96,10 @@ namespace CynoRex.Core.Pages
 
 			// The filters are set up after the lists are assigned, so each filter starts from the
 			// new data.
-			AllPage.Vm.InitalizeShipmentGroupFilter();
-			FrozenPage.Vm.InitalizeShipmentGroupFilter();
-			AmbientPage.Vm.InitalizeShipmentGroupFilter();
-			PerishablesPage.Vm.InitalizeShipmentGroupFilter();
+			AllPage.Vm.InitializeShipmentGroupFilter();
+			FrozenPage.Vm.InitializeShipmentGroupFilter();
+			AmbientPage.Vm.InitializeShipmentGroupFilter();
+			PerishablesPage.Vm.InitializeShipmentGroupFilter();
 
 			AllPage.Vm.IsLoading = FrozenPage.Vm.IsLoading = AmbientPage.Vm.IsLoading = PerishablesPage.Vm.IsLoading = false;
 		}

@@ -105,10 +105,10 @@ namespace CynoRex.Core.Pages
 
             // Runs after the grouped tasks are assigned so each filter is built from the new
             // groups.
-            this.AllPage.Vm.InitalizeShipmentGroupFilter();
-            this.FrozenPage.Vm.InitalizeShipmentGroupFilter();
-            this.AmbientPage.Vm.InitalizeShipmentGroupFilter();
-            this.PerishablesPage.Vm.InitalizeShipmentGroupFilter();
+            this.AllPage.Vm.InitializeShipmentGroupFilter();
+            this.FrozenPage.Vm.InitializeShipmentGroupFilter();
+            this.AmbientPage.Vm.InitializeShipmentGroupFilter();
+            this.PerishablesPage.Vm.InitializeShipmentGroupFilter();
 
             this.AllPage.Vm.IsLoading =
                 this.FrozenPage.Vm.IsLoading =

@@ -161,10 +161,10 @@ namespace CynoRex.Core.Pages
 
             // Filters are set up after the lists are replaced so they are built from the new
             // groups.
-            AllPage.Vm.InitalizeShipmentGroupFilter();
-            RackPage.Vm.InitalizeShipmentGroupFilter();
-            FreezerPage.Vm.InitalizeShipmentGroupFilter();
-            PerishablesPage.Vm.InitalizeShipmentGroupFilter();
+            AllPage.Vm.InitializeShipmentGroupFilter();
+            RackPage.Vm.InitializeShipmentGroupFilter();
+            FreezerPage.Vm.InitializeShipmentGroupFilter();
+            PerishablesPage.Vm.InitializeShipmentGroupFilter();
 
             AllPage.Vm.performanceTrackingVm.GetPickedThingsCountData();
             RackPage.Vm.performanceTrackingVm.GetPickedThingsCountData();

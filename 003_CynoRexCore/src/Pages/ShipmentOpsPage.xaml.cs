@@ -200,7 +200,7 @@ namespace CynoRex.Core.Pages
                 }
                 // The group filter is built only after GroupedShipmentTasks is set, because it
                 // starts from the loaded groups.
-                Vm.InitalizeShipmentGroupFilter();
+                Vm.InitializeShipmentGroupFilter();
                 Vm.IsLoading = false;
             }
         }

@@ -47,7 +47,7 @@ namespace CynoRex.Core.Forms.ViewModels
         /// <summary>
         /// Offers the shipment groups of the tasks just handed in, and shows them all.
         /// </summary>
-        public void InitalizeShipmentGroupFilter()
+        public void InitializeShipmentGroupFilter()
         {
             _unfilteredShipmentTasks = GroupedShipmentTasks;
             AvailableShipmentGroupFilters = GroupFilters(Tasks(_unfilteredShipmentTasks));
