@@ -166,10 +166,10 @@ namespace CynoRex.Core.Pages
             FreezerPage.Vm.InitializeShipmentGroupFilter();
             PerishablesPage.Vm.InitializeShipmentGroupFilter();
 
-            AllPage.Vm.performanceTrackingVm.GetPickedThingsCountData();
-            RackPage.Vm.performanceTrackingVm.GetPickedThingsCountData();
-            FreezerPage.Vm.performanceTrackingVm.GetPickedThingsCountData();
-            PerishablesPage.Vm.performanceTrackingVm.GetPickedThingsCountData();
+            AllPage.Vm.PerformanceTrackingVm.GetPickedThingsCountData();
+            RackPage.Vm.PerformanceTrackingVm.GetPickedThingsCountData();
+            FreezerPage.Vm.PerformanceTrackingVm.GetPickedThingsCountData();
+            PerishablesPage.Vm.PerformanceTrackingVm.GetPickedThingsCountData();
         }
     }
 }

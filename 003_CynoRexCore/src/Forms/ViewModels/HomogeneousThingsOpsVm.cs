@@ -54,8 +54,8 @@ namespace CynoRex.Core.Forms.ViewModels
 
         public ShipmentTaskDtoWithTimer ShipmentTask { get; }
         public string DeliverySlot { get; }
-        public bool showEmployeePerformance { get; set; } = true;
-        public EmployeePerformanceTrackingVm performanceTrackingVm { get; } = new();
+        public bool ShowEmployeePerformance { get; set; } = true;
+        public EmployeePerformanceTrackingVm PerformanceTrackingVm { get; } = new();
 
         public bool IsLoading { get; set; }
         public bool IsRefreshing { get; set; }

@@ -39,8 +39,8 @@ namespace CynoRex.Core.Forms.ViewModels
         public bool IsRefreshing { get; set; }
         public bool NoItemsToShow { get; set; }
         public Command RefreshCommand { get; }
-        public bool showEmployeePerformance { get; set; } = true;
-        public EmployeePerformanceTrackingVm performanceTrackingVm { get; } = new();
+        public bool ShowEmployeePerformance { get; set; } = true;
+        public EmployeePerformanceTrackingVm PerformanceTrackingVm { get; } = new();
         public List<string> AvailableShipmentGroupFilters { get; set; } = new() { ShipmentOpsVm.AllShipmentGroups };
         public string SelectedShipmentGroupFilter { get; set; } = ShipmentOpsVm.AllShipmentGroups;
         public ObservableCollection<ObservableGrouping<string, ShipmentTaskDtoWithTimer>> GroupedReturnShipmentTasks { get; set; } = new();

@@ -35,8 +35,8 @@ namespace CynoRex.Core.Forms.ViewModels
         public bool IsRefreshing { get; set; }
         public bool NoItemsToShow { get; set; }
         public Command RefreshCommand { get; set; }
-        public bool showEmployeePerformance { get; set; } = true;
-        public EmployeePerformanceTrackingVm performanceTrackingVm { get; } = new();
+        public bool ShowEmployeePerformance { get; set; } = true;
+        public EmployeePerformanceTrackingVm PerformanceTrackingVm { get; } = new();
 
         public List<string> AvailableShipmentGroupFilters { get; set; } = new() { AllShipmentGroups };
         public string SelectedShipmentGroupFilter { get; set; } = AllShipmentGroups;

@@ -29,7 +29,7 @@ namespace CynoRex.Core.Pages.Content {
         protected override async void OnAppearing() {
             base.OnAppearing();
 
-            _vm.performanceTrackingVm.GetPickedThingsCountData();
+            _vm.PerformanceTrackingVm.GetPickedThingsCountData();
             await _vm.LockTaskAndFetchThingsCollections();
 
             // Nothing left to pick, so leave the page without ever starting the timer.
