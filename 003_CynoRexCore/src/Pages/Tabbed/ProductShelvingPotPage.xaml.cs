@@ -1,10 +1,11 @@
+using CynoRex.Core.Forms.ViewModels;
 using CynoRex.Core.Pages.Content;
 using Egg.Shared.Domain.Fulfillment;
 using Egg.Shared.Domain.Inventory;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-namespace CynoRex.Core.Forms.ViewModels
+namespace CynoRex.Core.Pages.Tabbed
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProductShelvingPotPage : TabbedPage
