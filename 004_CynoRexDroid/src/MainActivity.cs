@@ -24,7 +24,7 @@ namespace CynoRex.Droid
         public const string AppCenterId = "APP_CENTER_APP_SECRET";
         private static readonly Java.IO.File DownloadDirectory = Application.Context.GetExternalFilesDir("");
         private const string DownloadFileName = "com.pelretec.scrambled.apk";
-        public const int RequestLocationId = 1;
+        public const int RequestStoragePermissionId = 1;
         private static Egg.Forms.Shared.DataModels.AppUpdateInfoDto _latestUpdate;
         private static string DownloadFilePath => DownloadDirectory?.Path + "/" + DownloadFileName;
 
@@ -74,7 +74,7 @@ namespace CynoRex.Droid
                 var status = CheckSelfPermission(Android.Manifest.Permission.WriteExternalStorage);
                 if (status != Permission.Granted)
                 {
-                    RequestPermissions(new[] { Android.Manifest.Permission.WriteExternalStorage }, RequestLocationId);
+                    RequestPermissions(new[] { Android.Manifest.Permission.WriteExternalStorage }, RequestStoragePermissionId);
                     return;
                 }
             }
@@ -83,7 +83,7 @@ namespace CynoRex.Droid
         
         public override async void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
-            if (requestCode == RequestLocationId)
+            if (requestCode == RequestStoragePermissionId)
             {
                 if (grantResults != null && (grantResults.Length > 0) && (grantResults[0] == Permission.Granted))
                 {

@@ -62,7 +62,7 @@ namespace CynoRex.Droid
 
         #region Constants
 
-        private const int RequestLocationId = 0;
+        private const int RequestCameraPermissionId = 0;
 
         public static int RequestCode = 1;
 
@@ -189,7 +189,7 @@ namespace CynoRex.Droid
                 var permissionStatus = CheckSelfPermission(Manifest.Permission.Camera);
                 if (permissionStatus != Permission.Granted)
                 {
-                    RequestPermissions(new[] { Manifest.Permission.Camera }, RequestLocationId);
+                    RequestPermissions(new[] { Manifest.Permission.Camera }, RequestCameraPermissionId);
                     return;
                 }
             }
@@ -218,7 +218,7 @@ namespace CynoRex.Droid
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
-            if (requestCode == RequestLocationId)
+            if (requestCode == RequestCameraPermissionId)
             {
                 if (grantResults != null && (grantResults.Length > 0) && (grantResults.FirstOrDefault() == Permission.Granted))
                 {
