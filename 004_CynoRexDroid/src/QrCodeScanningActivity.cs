@@ -108,7 +108,7 @@ namespace CynoRex.Droid
                     .Build();
 
             _cameraSource =
-                new CameraSource.Builder(this, (Detector) _barcodeDetector)
+                new CameraSource.Builder(this, _barcodeDetector)
                     .SetAutoFocusEnabled(true)
                     .Build();
 
