@@ -5,7 +5,6 @@ using Egg.Forms.Shared.DataModels;
 using CynoRex.Core.Pages.Content;
 using Egg.Forms.Shared.Pages.Content;
 using Egg.Forms.Shared.ViewModels;
-using CynoRex.Core.Forms.ViewModels;
 using CynoRex.Core.Pages.Tabbed;
 using CynoRex.Core.State;
 using Egg.Shared.Domain.Fulfillment;
